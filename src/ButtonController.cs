@@ -365,7 +365,7 @@ public class ButtonController : MonoBehaviour {
 		if(theManager != null) {
 			theManager.Close();
 		}
-		Application.LoadLevel("LevelScene");
+		Application.LoadLevel("MapScene");
 	}
 	
 	public void PressedShop() {
@@ -402,7 +402,7 @@ public class ButtonController : MonoBehaviour {
 		}
 
 		audioButton.Play();
-		Application.LoadLevel("MenuScene");
+		Application.LoadLevel("HomeScene");
 	}
 	
 	/// <summary>

@@ -137,9 +137,11 @@ public class HomeController : MonoBehaviour {
 	}
 	
 	public void PressedLanguageVN(){
+		this.languageState = 1;
 	}
 	
 	public void PressedLanguageENG(){
+		this.languageState = 2;
 	}
 	
 	// Update is called once per frame
