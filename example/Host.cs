@@ -384,8 +384,9 @@ public class Host
 	{
 		List<string> open = new List<string>();
 		GameObject go = GameObject.Find("diagSetting");
+		HomeController home = Object.FindObjectOfType<HomeController>();
 		if (go != null && Visible(go))
-			open.Add("diagSetting (settings)");
+			open.Add("diagSetting (settings" + (home.languageState == 1 ? ", language VN" : home.languageState == 2 ? ", language ENG" : "") + ")");
 		go = GameObject.Find("imgV");
 		if (go != null && go.transform.localScale.x == 0)
 			open.Add("music off");

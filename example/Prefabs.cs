@@ -42,8 +42,8 @@ public static class Prefabs
 		Engine.RegisterPrefab(Constants.kStringLinkToPrefabSetChum, () =>
 		{
 			GameObject fx = new GameObject("SetChum");
-			Scenes.Add<HelperController>(fx);
-			Animator a = Scenes.Add<Animator>(fx);
+			fx.AddComponent<HelperController>();
+			Animator a = fx.AddComponent<Animator>();
 			// The burst removes itself after its clip.
 			a.AddEvent("invisible", true, 0.5f, "RemoveSelf");
 			a.SetBool("invisible", true);
@@ -56,13 +56,13 @@ public static class Prefabs
 		Engine.RegisterPrefab("Prefabs/Block/" + name, () =>
 		{
 			GameObject root = new GameObject(name);
-			Scenes.Add<BlockController>(root);
-			Scenes.Add<BoxCollider2D>(root).size = new Vector2(80, 80);
+			root.AddComponent<BlockController>();
+			root.AddComponent<BoxCollider2D>().size = new Vector2(80, 80);
 			GameObject r = Scenes.Obj("Renderer", root);
 			r.transform.localScale = new Vector3(80, 80, 1);
-			Animator a = Scenes.Add<Animator>(r);
-			Scenes.Add<BlockRender>(r);
-			Scenes.Add<SpriteRenderer>(r);
+			Animator a = r.AddComponent<Animator>();
+			r.AddComponent<BlockRender>();
+			r.AddComponent<SpriteRenderer>();
 			if (events != null)
 				events(a);
 			return root;

@@ -1,7 +1,4 @@
 // Plays the host's part for Unity: these builders stand in for the Unity scenes (art is a blank placeholder).
-using System;
-using System.Collections.Generic;
-using System.Reflection;
 using SimpleSQL;
 using UnityEngine;
 
@@ -42,28 +39,16 @@ public static class Scenes
 		return go;
 	}
 
-	/// <summary>AddComponent, with the public List fields Unity would serialize as empty lists made non-null.</summary>
-	public static T Add<T>(GameObject go) where T : Component
-	{
-		T c = go.AddComponent<T>();
-		foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
-		{
-			if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && f.GetValue(c) == null)
-				f.SetValue(c, Activator.CreateInstance(f.FieldType));
-		}
-		return c;
-	}
-
 	static UILabel Label(GameObject parent, string name, float x = 0, float y = 0)
 	{
-		UILabel l = Add<UILabel>(Obj(name, parent, x, y));
+		UILabel l = Obj(name, parent, x, y).AddComponent<UILabel>();
 		l.text = "";
 		return l;
 	}
 
 	static Animator Anim(GameObject go, string boolName = null, bool value = false)
 	{
-		Animator a = Add<Animator>(go);
+		Animator a = go.AddComponent<Animator>();
 		if (boolName != null)
 			a.SetBool(boolName, value);
 		return a;
@@ -73,7 +58,7 @@ public static class Scenes
 	static GameObject Fx(GameObject parent, string name, float x = 0, float y = 0)
 	{
 		GameObject go = Obj(name, parent, x, y);
-		Add<HelperController>(go);
+		go.AddComponent<HelperController>();
 		Anim(go, "invisible", true).AddEvent("invisible", false, 0.5f, "setInvisible");
 		return go;
 	}
@@ -88,13 +73,13 @@ public static class Scenes
 	{
 		GameObject db = Obj("DBManager");
 		db.tag = "DBManager";
-		Add<SimpleSQLManager>(db).scriptPath = "Resources/Game.sql";
-		Add<DBManager>(db);
+		db.AddComponent<SimpleSQLManager>().scriptPath = "Resources/Game.sql";
+		db.AddComponent<DBManager>();
 		GameObject camera = Obj("Camera");
-		cam = Add<Camera>(camera);
+		cam = camera.AddComponent<Camera>();
 		cam.orthographicSize = 1;
-		Add<CamRatio>(camera);
-		Add<AudioListener>(camera);
+		camera.AddComponent<CamRatio>();
+		camera.AddComponent<AudioListener>();
 		GameObject root = Obj("UI Root");
 		root.transform.localScale = new Vector3(2f / 1280, 2f / 1280, 2f / 1280);
 		return root;
@@ -107,8 +92,8 @@ public static class Scenes
 		Camera cam;
 		GameObject root = Common(out cam);
 		GameObject go = Obj("HomeController", root);
-		HomeController home = Add<HomeController>(go);
-		home.audioButton = Add<AudioSource>(go);
+		HomeController home = go.AddComponent<HomeController>();
+		home.audioButton = go.AddComponent<AudioSource>();
 		home.diagSetting = Obj("diagSetting", root);
 		Hide(home.diagSetting);
 		home.imgV = Obj("imgV", home.diagSetting);
@@ -119,8 +104,8 @@ public static class Scenes
 		Camera cam;
 		GameObject root = Common(out cam);
 		GameObject go = Obj("MapController", root);
-		MapController map = Add<MapController>(go);
-		map.audioButton = Add<AudioSource>(go);
+		MapController map = go.AddComponent<MapController>();
+		map.audioButton = go.AddComponent<AudioSource>();
 		map.gMoney = Label(root, "gMoney", -250, 600).gameObject;
 		map.lblStar = Label(root, "lblStar", 250, 600);
 		map.lsStarSprite = new Sprite[6];
@@ -128,28 +113,28 @@ public static class Scenes
 			map.lsStarSprite[i] = new Sprite((i < 3 ? "starEmpty" : "starFull") + (i % 3 + 1));
 
 		GameObject view = Obj("scrollView", root);
-		map.scroolBar = Add<UIScrollView>(view);
+		map.scroolBar = view.AddComponent<UIScrollView>();
 		GameObject levels = Obj("Levels", view);
-		Add<AudioSource>(levels);
+		levels.AddComponent<AudioSource>();
 		Obj("imgCurrLevel", levels);
 		for (int n = 1; n <= 50; n++)
 		{
 			// A winding path up the map, five buttons a row.
 			int r = (n - 1) / 5, c = (n - 1) % 5;
 			GameObject b = Obj("Level" + n, levels, (r % 2 == 0 ? c : 4 - c) * 130 - 260, r * 160 - 500);
-			Add<UIButton>(b);
-			Add<LevelController>(b).level = n;
+			b.AddComponent<UIButton>();
+			b.AddComponent<LevelController>().level = n;
 			Label(b, "lblLevel");
 			Label(b, "lblStarReq");
 			Label(b, "lblStarTotal");
 			GameObject star = Obj("star", b);
 			Anim(star);
 			for (int i = 1; i <= 3; i++)
-				Add<SpriteRenderer>(Obj("star" + i, star));
+				Obj("star" + i, star).AddComponent<SpriteRenderer>();
 			Anim(Obj("khoa", b), "isLocked", true);
 		}
 		GameObject clouds = Obj("clouds", view);
-		CloudController cc = Add<CloudController>(clouds);
+		CloudController cc = clouds.AddComponent<CloudController>();
 		for (int i = 1; i <= 10; i++)
 		{
 			GameObject cloud = Obj("cloud" + i, clouds, 0, 5 * 160 * i - 500);
@@ -158,7 +143,7 @@ public static class Scenes
 		}
 
 		GameObject msg = Obj("pMessege", root, 0, 0, false);
-		map.pMessege = Add<UIPanel>(msg);
+		map.pMessege = msg.AddComponent<UIPanel>();
 		map.lblMsg = Label(msg, "lblMsg");
 	}
 
@@ -166,8 +151,8 @@ public static class Scenes
 	{
 		Camera cam;
 		GameObject root = Common(out cam);
-		LoadingController lc = Add<LoadingController>(Obj("LoadingController", root));
-		lc.loadingBar = Add<UISlider>(Obj("loadingBar", root));
+		LoadingController lc = Obj("LoadingController", root).AddComponent<LoadingController>();
+		lc.loadingBar = Obj("loadingBar", root).AddComponent<UISlider>();
 	}
 
 	static void ShopScene()
@@ -176,29 +161,29 @@ public static class Scenes
 		GameObject root = Common(out cam);
 		Shop(root);
 		GameObject go = Obj("ButtonController", root);
-		Add<ButtonController>(go).audioButton = Add<AudioSource>(go);
+		go.AddComponent<ButtonController>().audioButton = go.AddComponent<AudioSource>();
 	}
 
 	/// <summary>The shop widgets with their ShopController; the shop scene and the in-game shop layer share them.</summary>
 	static ShopController Shop(GameObject parent)
 	{
 		GameObject go = Obj("ShopController", parent);
-		ShopController shop = Add<ShopController>(go);
-		shop.audioButton = Add<AudioSource>(go);
-		shop.bgAudio = Add<AudioSource>(go);
-		shop.listener = Add<AudioListener>(go);
+		ShopController shop = go.AddComponent<ShopController>();
+		shop.audioButton = go.AddComponent<AudioSource>();
+		shop.bgAudio = go.AddComponent<AudioSource>();
+		shop.listener = go.AddComponent<AudioListener>();
 		shop.lblStarTot = Label(go, "lblStarTot", 250, 600);
 		shop.item6 = Obj("item6", go);
-		shop.imgPack1 = Add<UISprite>(Obj("imgPack1", go, -200, 0));
-		shop.imgPack2 = Add<UISprite>(Obj("imgPack2", go, 0, 0));
-		shop.imgPack3 = Add<UISprite>(Obj("imgPack3", go, 200, 0));
+		shop.imgPack1 = Obj("imgPack1", go, -200, 0).AddComponent<UISprite>();
+		shop.imgPack2 = Obj("imgPack2", go, 0, 0).AddComponent<UISprite>();
+		shop.imgPack3 = Obj("imgPack3", go, 200, 0).AddComponent<UISprite>();
 		shop.lblPack1 = Label(go, "lblPack1", -200, -60);
 		shop.lblPack2 = Label(go, "lblPack2", 0, -60);
 		shop.lblPack3 = Label(go, "lblPack3", 200, -60);
 		shop.lblCoinPack1 = Label(go, "lblCoinPack1", -200, -100);
 		shop.lblCoinPack2 = Label(go, "lblCoinPack2", 0, -100);
 		shop.lblCoinPack3 = Label(go, "lblCoinPack3", 200, -100);
-		shop.scrBar = Add<UIScrollBar>(Obj("scrBar", go, 0, 300));
+		shop.scrBar = Obj("scrBar", go, 0, 300).AddComponent<UIScrollBar>();
 		shop.imgNext = Obj("imgNext", go, 320, 300);
 		shop.imgBack = Obj("imgBack", go, -320, 300, false);
 		shop.panelDialog = Obj("panelDialog", go, 0, 0, false);
@@ -218,36 +203,36 @@ public static class Scenes
 	{
 		Camera cam;
 		GameObject root = Common(out cam);
-		Add<ScaleScript>(Obj("bg", root));
+		Obj("bg", root).AddComponent<ScaleScript>();
 		GameObject frame = Obj("khungChoi", root);
-		Add<UIWidget>(frame).localSize = new Vector2(768, 1054);
+		frame.AddComponent<UIWidget>().localSize = new Vector2(768, 1054);
 
 		GameObject pBlock = Obj("pBlock", root);
 		GameObject first = Obj("firstBlock", pBlock, timeWater ? -320 : 320, timeWater ? -240 : 400);
 		GameObject last = Obj("lastBlock", pBlock, timeWater ? 320 : -320, timeWater ? 80 : -240);
 		GameObject border = Obj("Border", pBlock, 0, -300);
 		border.tag = "Border";
-		Add<BoxCollider2D>(border).size = new Vector2(720, 20);
+		border.AddComponent<BoxCollider2D>().size = new Vector2(720, 20);
 
 		// MapCreator before GameManager: Start runs in creation order.
-		MapCreator creator = Add<MapCreator>(Obj("MapCreator", root));
+		MapCreator creator = Obj("MapCreator", root).AddComponent<MapCreator>();
 		creator.khungChoi = frame;
 		creator.firstBlock = first;
 		creator.lastBlock = last;
 
 		GameObject gmObj = Obj("GameManager", root);
-		GameManager gm = Add<GameManager>(gmObj);
+		GameManager gm = gmObj.AddComponent<GameManager>();
 		gm.cam = cam;
 		gm.firstBlock = first;
-		gm.audioWin = Add<AudioSource>(gmObj);
-		gm.audioLose = Add<AudioSource>(gmObj);
-		gm.audioTouch = Add<AudioSource>(gmObj);
-		gm.audioBlockDes = Add<AudioSource>(gmObj);
-		gm.bgMusic = Add<AudioSource>(gmObj);
-		gm.audioCool = Add<AudioSource>(gmObj);
-		gm.audioGreat = Add<AudioSource>(gmObj);
-		gm.audioEx = Add<AudioSource>(gmObj);
-		gm.audioLighting = Add<AudioSource>(gmObj);
+		gm.audioWin = gmObj.AddComponent<AudioSource>();
+		gm.audioLose = gmObj.AddComponent<AudioSource>();
+		gm.audioTouch = gmObj.AddComponent<AudioSource>();
+		gm.audioBlockDes = gmObj.AddComponent<AudioSource>();
+		gm.bgMusic = gmObj.AddComponent<AudioSource>();
+		gm.audioCool = gmObj.AddComponent<AudioSource>();
+		gm.audioGreat = gmObj.AddComponent<AudioSource>();
+		gm.audioEx = gmObj.AddComponent<AudioSource>();
+		gm.audioLighting = gmObj.AddComponent<AudioSource>();
 
 		// HUD
 		gm.pHUD = Obj("pHUD", root, 0, 560);
@@ -299,13 +284,13 @@ public static class Scenes
 		{
 			GameObject it = Obj("Item" + n, gm.pItems, -280 + 140 * (n - 1), 0);
 			items[n] = it;
-			Add<UIButton>(it);
+			it.AddComponent<UIButton>();
 			ButtonOn(it, pExit, pTUT);
 			marks[n] = Obj("imgItem" + n, it);
 			Hide(marks[n]);
 			sprites[n] = Obj("item" + n, it);
-			ItemRenderer ir = Add<ItemRenderer>(sprites[n]);
-			ir.audioItem = Add<AudioSource>(sprites[n]);
+			ItemRenderer ir = sprites[n].AddComponent<ItemRenderer>();
+			ir.audioItem = sprites[n].AddComponent<AudioSource>();
 			Animator a = Anim(sprites[n], "invi", true);
 			a.AddEvent("invi", false, 0.1f, "SetGameStateUseItem");
 			a.AddEvent("invi", false, 0.3f, "PlayAudioItem");
@@ -354,10 +339,10 @@ public static class Scenes
 		// End popup
 		GameObject end = Obj("endPopup", root, 0, 0, false);
 		gm.endPopup = end;
-		EndgameController eg = Add<EndgameController>(end);
-		eg.audioPop = Add<AudioSource>(end);
+		EndgameController eg = end.AddComponent<EndgameController>();
+		eg.audioPop = end.AddComponent<AudioSource>();
 		eg.winPopup = Obj("winPopup", end, 0, 0, false);
-		Add<LightController>(Obj("light", eg.winPopup));
+		Obj("light", eg.winPopup).AddComponent<LightController>();
 		eg.losePopup = Obj("losePopup", end, 0, 0, false);
 		eg.gScore = Label(end, "lblEndScore", 0, 100).gameObject;
 		Label(end, "lblHighScore", 0, 40);
@@ -374,8 +359,8 @@ public static class Scenes
 
 	static void ButtonOn(GameObject go, GameObject pExit, GameObject pTUT)
 	{
-		ButtonController b = Add<ButtonController>(go);
-		b.audioButton = Add<AudioSource>(go);
+		ButtonController b = go.AddComponent<ButtonController>();
+		b.audioButton = go.AddComponent<AudioSource>();
 		b.pExit = pExit;
 		b.pTUT = pTUT;
 	}

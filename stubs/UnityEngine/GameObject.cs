@@ -106,6 +106,16 @@ namespace UnityEngine
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.owner = this;
+			// As Unity's serializer does, public list and array fields start empty rather than null.
+			foreach (System.Reflection.FieldInfo f in type.GetFields())
+			{
+				if (f.GetValue(c) != null || f.IsStatic)
+					continue;
+				if (f.FieldType.IsArray)
+					f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+					f.SetValue(c, Activator.CreateInstance(f.FieldType));
+			}
 			components.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null)
