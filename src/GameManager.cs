@@ -845,7 +845,7 @@ public class GameManager : MonoBehaviour {
 		// checks do not advance.
 		if(isSetting)
 		{
-			if(gameState== GameState.kStatePlaying &&  tutState==2)
+			if((gameState== GameState.kStatePlaying || gameState== GameState.kStateTUT) &&  tutState==2)
 			{
 				if(Input.GetButtonDown("Fire1"))
 				{
