@@ -39,7 +39,7 @@ public class Host
 	{
 		string[] w = (command ?? "").Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0)
-			return "empty command; commands: press <object> <handler>, tap <row> <col>, drag <row> <col>, key escape, wait <seconds>, quit";
+			return "empty command; commands: press <object> <handler>, tap <row> <col>, drag <row> <col>, key escape, wait <seconds>, scroll <0..1>, quit";
 		int errors = Engine.Errors.Count;
 		string error;
 		switch (w[0].ToLowerInvariant())
@@ -49,11 +49,12 @@ public class Host
 			case "drag": error = Drag(w); break;
 			case "key": error = Key(w); break;
 			case "wait": error = Wait(w); break;
+			case "scroll": error = Scroll(w); break;
 			case "quit":
 				quit = true;
 				return "bye";
 			default:
-				return "unknown command '" + w[0] + "'; commands: press, tap, drag, key, wait, quit";
+				return "unknown command '" + w[0] + "'; commands: press, tap, drag, key, wait, scroll, quit";
 		}
 		if (error != null)
 			return error;
@@ -134,6 +135,20 @@ public class Host
 		t.phase = phase;
 		Input.SetTouches(t);
 		Engine.Step(FrameTime);
+	}
+
+	/// <summary>Drags the scene's scroll bar to a value from 0 to 1, as a finger on NGUI's scroll bar would.</summary>
+	string Scroll(string[] w)
+	{
+		float value;
+		UIScrollBar bar = Object.FindObjectOfType<UIScrollBar>();
+		if (w.Length != 2 || !float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value) || value < 0 || value > 1)
+			return "usage: scroll <value from 0 to 1>";
+		if (bar == null)
+			return "no scroll bar on this screen";
+		bar.value = value;
+		Settle();
+		return null;
 	}
 
 	string Key(string[] w)
