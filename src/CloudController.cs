@@ -51,11 +51,17 @@ public class CloudController : MonoBehaviour {
 		int isFDone = PlayerPrefs.GetInt("unlock");
 		int numberCloud = -1;
 		
-		if(newLevel >= 46) {
+		if(newLevel >= 50) {
 			// With the unlock flag non-zero one fewer cloud is hidden, leaving the newest one for
 			// RunAnimationCloudOff to play.
 			if(isFDone == 0) {
 				numberCloud = 9;
+			} else {
+				numberCloud = 8;
+			}
+		} else if(newLevel >= 46) {
+			if(isFDone == 0) {
+				numberCloud = 8;
 			} else {
 				numberCloud = 7;
 			}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -69,6 +70,18 @@ namespace Tests
 			foreach (var e in expected)
 				Assert.Equal(e.Value, Obj("Level" + e.Key).GetComponent<UIButton>().normalSprite);
 			Assert.False(Obj("cloud1").activeSelf);
+		}
+
+		[Theory]
+		[InlineData(11, 0, 2)]
+		[InlineData(11, 1, 1)]
+		[InlineData(46, 0, 9)]
+		[InlineData(50, 1, 9)]
+		[InlineData(50, 0, 10)]
+		public void CloudsGoUpToTheNewestGateLeavingAJustOpenedOneToItsAnimation(int newLevel, int unlock, int hidden)
+		{
+			Map("NEWLEVEL", newLevel, "LEVELCOMPLETED", newLevel - 1, "unlock", unlock);
+			Assert.Equal(hidden, Object.FindObjectOfType<CloudController>().lsCloud.Count(c => !c.gameObject.activeSelf));
 		}
 
 		[Fact]
