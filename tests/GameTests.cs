@@ -144,18 +144,21 @@ namespace Tests
 		[Fact]
 		public void LightningComesWithABigGroupAndStrikesTheDraggedColour()
 		{
-			Level(17);
-			Assert.True(Group(Board, 3, 5) >= 15);
-			Run("tap 3 5");
+			Level(26);
+			Assert.True(Group(Board, 0, 5) >= 15);
+			Run("tap 0 5");
 			Assert.True(Obj("pLighting").activeSelf);
 			Assert.Equal(GameState.kStatePopupLighting, Gm.gameState);
 			Assert.Equal(1, Saved("isLighting"));
 			Run("press diagLighting PressedExitInDiagLighting");
 			Assert.Equal(GameState.kStateSkillLighting, Gm.gameState);
 			Assert.False(Anim(Obj("itmLighting"), "itmLightingOff"));
-			char colour = Board[8, 8];
-			Assert.True(Count(Board, ch => ch == colour) > 1);
-			Run("drag 8 8");
+			char[,] b = Board;
+			int r = 0, c = 0;
+			while (!"OGPRYVB".Contains(b[r, c]) || Count(b, ch => ch == b[r, c]) < 2)
+				if (++c == 9) { c = 0; r++; }
+			char colour = b[r, c];
+			Run("drag " + r + " " + c);
 			Assert.Equal(0, Count(Board, ch => ch == colour));
 			Assert.Equal(GameState.kStatePlaying, Gm.gameState);
 		}

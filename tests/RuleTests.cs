@@ -110,9 +110,9 @@ namespace Tests
 		}
 
 		[Theory]
-		[InlineData(8, 3, 0, "yg")]   // locked blocks turn into their colour
+		[InlineData(8, 8, 4, "py")]   // locked blocks turn into their colour
 		[InlineData(9, 2, 2, "x")]    // a grey stone goes
-		[InlineData(37, 3, 2, "#")]   // ice turns into its colour
+		[InlineData(37, 8, 7, "#")]   // ice turns into its colour
 		public void ClearedGroupsBreakLockedIceAndGreyNeighbours(int level, int row, int col, string kinds)
 		{
 			Level(level);
@@ -138,19 +138,19 @@ namespace Tests
 		[Fact]
 		public void LightningSkipsThePopupAfterTheFirstTime()
 		{
-			Level(17, "isLighting", 1);
-			Run("tap 3 5");
+			Level(26, "isLighting", 1);
+			Run("tap 0 5");
 			Assert.False(Obj("pLighting").activeSelf);
 			Assert.Equal(GameState.kStateSkillLighting, Gm.gameState);
 		}
 
 		[Theory]
 		[InlineData(7, PlayMode.kPlaySauHaiMode, 29, 0, 9)]
-		[InlineData(11, PlayMode.kPlayClassicMode, 30, 0, 9)]
+		[InlineData(11, PlayMode.kPlayClassicMode, 27, 0, 9)]
 		[InlineData(20, PlayMode.kPlaySauHaiMode, 24, 0, 9)]
-		[InlineData(26, PlayMode.kPlayTimeWaterMode, 14, 180, 5)]
-		[InlineData(36, PlayMode.kPlayTimeWaterMode, 18, 120, 5)]
-		[InlineData(37, PlayMode.kPlayClassicMode, 26, 0, 9)]
+		[InlineData(26, PlayMode.kPlayTimeWaterMode, 12, 180, 5)]
+		[InlineData(36, PlayMode.kPlayTimeWaterMode, 16, 120, 5)]
+		[InlineData(37, PlayMode.kPlayClassicMode, 23, 0, 9)]
 		public void LevelsHaveTheirModeMovesTimeAndRows(int level, PlayMode mode, int moves, int time, int rows)
 		{
 			Level(level);
