@@ -116,8 +116,5 @@ public enum TutItemType
 /// </summary>
 public enum WinningState
 {
-	kStateNone = 0,
-	kStateOneStar,
-	kStateTwoStar,
-	kStateThreeStar
+	kStateNone = 0
 }

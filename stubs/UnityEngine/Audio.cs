@@ -1,14 +1,10 @@
-// Stand-in for Unity's AudioSource and AudioListener (UnityEngine): no sound, plays are only counted.
+// Stand-in for Unity's AudioSource and AudioListener (UnityEngine): they play no sound.
 namespace UnityEngine
 {
 	public class AudioSource : Behaviour
 	{
-		/// <summary>Host-facing: how many times Play() was called.</summary>
-		public int playCount;
-
 		public void Play()
 		{
-			playCount++;
 		}
 
 		public void Stop()
