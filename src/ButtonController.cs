@@ -374,6 +374,7 @@ public class ButtonController : MonoBehaviour {
 			theManager.Close();
 		}
 		audioButton.Play();
+		PlayerPrefs.SetInt("isPlaying",0);
 		Application.LoadLevel("ShopScene");
 	}
 	
@@ -426,7 +427,7 @@ public class ButtonController : MonoBehaviour {
 		}
 
 		audioButton.Play();
-		Application.LoadLevel("GameScene");
+		Application.LoadLevel("LoadingScene");
 	}
 	
 	public void PressedExit() {

@@ -1531,6 +1531,9 @@ public class GameManager : MonoBehaviour {
 								}
 							}
 							AddBonus();
+						}else
+						{
+							return ;
 						}
 					}else if(touchState == TouchState.kStateTouchUseItem3)
 					{
@@ -2371,12 +2374,12 @@ public class GameManager : MonoBehaviour {
 		{
 			maxIdx=8;
 		}
-		while(countCheckSore==0)
+		for(int n=Random.Range(0,lsBlock.Count - 1), end=n+lsBlock.Count - 1;countCheckSore==0 && n<end;n++)
 		{
-			// The highest index is excluded, so the last block in the list is never picked as a
-			// hint. The loop only ends when a matchable pair exists. CheckMove returning false is
-			// what guarantees this.
-			int idx= Random.Range(0,lsBlock.Count - 1);
+			// From a random start each block is tried once; the highest index is excluded, so the
+			// last block in the list is never picked as a hint. With no colour pair in the visible
+			// rows none is found and no block glows.
+			int idx= n%(lsBlock.Count - 1);
 			
 			backBlock = lsBlock[idx];
 			if(backBlock!=null && lsBlock[idx].row<=maxIdx)
@@ -2398,7 +2401,7 @@ public class GameManager : MonoBehaviour {
 				}
 			}
 		}
-		if(backBlock!=null)
+		if(countCheckSore>0)
 		{
 						// Find block state
 			for(int i=0;i<lsBlock.Count;i++)

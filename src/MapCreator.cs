@@ -115,15 +115,15 @@ public class MapCreator : MonoBehaviour {
 		gm = GameManager.shareManager;
 		gm.gameState = GameState.kStatePlaying;
 		
-		// Entries of type None were scaled to zero and are dropped here. RemoveAt shifts the list
-		// without stepping i back, so a None block right after another None block stays in the
-		// list.
+		// Entries of type None were scaled to zero and are dropped here; i steps back after each
+		// RemoveAt, so a None block right after another is dropped too.
 		for(int i=0;i<lsBlock.Count;i++)
 		{
 			if (lsBlock[i].type == BlockTypes.kBlockTypeNone)
 			{
 				//tam thoi
 				lsBlock.RemoveAt(i);
+				i--;
 			} 
 			else if (playMode != PlayMode.kPlayWaterMode) 
 			{
