@@ -912,9 +912,10 @@ public class BlockController : MonoBehaviour
                     }
                     else
                     {
-                        // Remove(null) inside the loop shifts the list, so the entry after it is
-                        // skipped.
+                        // Remove(null) shifts the list; i steps back, so the entry after it is
+                        // still visited.
                         lsNearblock.Remove(controller);
+                        i--;
                     }
                 }
             }

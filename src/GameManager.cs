@@ -3428,10 +3428,10 @@ public class GameManager : MonoBehaviour {
 					bgFX.SetActive(false); 
 				}
 			}
-			// Set up normal state
+			// Set up normal state, also for a lit block that no strike reached
 			for(int i=0; i<lsBlock.Count;i++)
 			{
-				if(lsBlock[i]!=null && type!=BlockTypes.kBlockTypeDaDen && lsBlock[i].state==BlockState.kStatePhatSang)
+				if(lsBlock[i]!=null && type!=BlockTypes.kBlockTypeDaDen && (lsBlock[i].state==BlockState.kStatePhatSang || lsBlock[i].state==BlockState.kStateLighting))
 				{
 					lsBlock[i].ChangeState(BlockState.kStateNormal);
 				}
