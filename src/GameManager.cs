@@ -2041,8 +2041,9 @@ public class GameManager : MonoBehaviour {
 						// Move.
 						blockController.row-=moveIden;
 
-						// Update next row to get error.
+						// Update next row to get error; no block is on the ground row after a rise.
 						blockController.nextRow=blockController.row;
+						blockController.isGround=false;
 						
 						// Check gift type to differ
 						if(blockController.type==BlockTypes.kBlockTypeDaDen && blockController.row<=-1)
@@ -3643,10 +3644,11 @@ public class GameManager : MonoBehaviour {
 			{
 
 				if(lsBlock[i].isMoving || 
-				lsBlock[i].isRotate || lsBlock[i].nextRow!=lsBlock[i].row)
+				lsBlock[i].isRotate || lsBlock[i].nextRow!=lsBlock[i].row || lsBlock[i].state==BlockState.kStateGiftDestroy)
 				{ 
-					// Outside timed water mode, black blocks never count as motion. The
-					// column-shift and fill flags count as motion even when every block is still.
+					// Outside timed water mode, black blocks never count as motion. A gift being
+					// collected counts, so no column shifts it before it goes. The column-shift
+					// and fill flags count as motion even when every block is still.
 					if(playMode!=PlayMode.kPlayTimeWaterMode && lsBlock[i].type== BlockTypes.kBlockTypeDaDen)
 					{
 						continue;
