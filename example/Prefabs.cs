@@ -26,8 +26,7 @@ public static class Prefabs
 		}
 		Block("BlockDaXam", a => a.AddEvent("State", 1, 0.4f, "Destroy"));
 		Block("BlockSau", a => a.AddEvent("State", 1, 0.4f, "Destroy"));
-		// The lock breaks before the colours' 0.4 s, so a block cleared under it makes the unlocked block fall.
-		Block("BlockKhoa", a => a.AddEvent("State", 1, 0.3f, "DestroyBlockKhoa"));
+		Block("BlockKhoa", a => a.AddEvent("State", 1, 0.4f, "DestroyBlockKhoa"));
 		foreach (string ice in new[] { "Bang", "BangDac" })
 		{
 			Block(ice, a =>

@@ -70,8 +70,10 @@ public class BlockRender : MonoBehaviour {
 		block.tempBlock.isMoving = block.isMoving;
 		
 		// Unity destroys the object at the end of the frame, so the reference stays readable for
-		// the copies above and the swap below.
+		// the copies above and the swap below; the old block leaves the list as its replacement
+		// joins it.
 		Destroy(block.gameObject);
+		GameManager.shareManager.lsBlock.Remove(block);
 		
 		block = block.tempBlock;
 		block.gameObject.SetActive(true);
@@ -137,6 +139,7 @@ public class BlockRender : MonoBehaviour {
 		block.tempBlock.isMoving = block.isMoving;
 
 		Destroy(block.gameObject);
+		GameManager.shareManager.lsBlock.Remove(block);
 		
 		block = block.tempBlock;
 		block.gameObject.SetActive(true);
