@@ -144,9 +144,9 @@ namespace Tests
 		[Fact]
 		public void LightningComesWithABigGroupAndStrikesTheDraggedColour()
 		{
-			Level(26);
-			Assert.True(Group(Board, 0, 5) >= 15);
-			Run("tap 0 5");
+			Level(17);
+			Assert.True(Group(Board, 3, 5) >= 15);
+			Run("tap 3 5");
 			Assert.True(Obj("pLighting").activeSelf);
 			Assert.Equal(GameState.kStatePopupLighting, Gm.gameState);
 			Assert.Equal(1, Saved("isLighting"));

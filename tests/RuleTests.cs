@@ -110,9 +110,9 @@ namespace Tests
 		}
 
 		[Theory]
-		[InlineData(8, 8, 4, "py")]   // locked blocks turn into their colour
+		[InlineData(8, 2, 4, "y")]    // locked blocks turn into their colour
 		[InlineData(9, 2, 2, "x")]    // a grey stone goes
-		[InlineData(37, 8, 7, "#")]   // ice turns into its colour
+		[InlineData(37, 2, 3, "#")]   // ice turns into its colour
 		public void ClearedGroupsBreakLockedIceAndGreyNeighbours(int level, int row, int col, string kinds)
 		{
 			Level(level);
@@ -120,6 +120,19 @@ namespace Tests
 			Run("tap " + row + " " + col);
 			Run("wait 1");
 			Assert.True(Count(Board, kinds.Contains) < before);
+			Assert.True(Fallen(Board));
+		}
+
+		[Theory]
+		[InlineData(8, 4, 5, 2, 5, 5)]    // a locked block over the cleared group
+		[InlineData(37, 1, 1, 1, 0, 2)]   // ice over a frozen block that breaks beside the group
+		public void ALockedOrIceBlockOverABlockBreakingInTheSameTapFallsIntoTheGap(int level, int row, int col, int lockRow, int lockCol, int landRow)
+		{
+			Level(level);
+			Assert.False(IsColour(Board[lockRow, lockCol]));
+			Run("tap " + row + " " + col);
+			Run("wait 1");
+			Assert.True(IsColour(Board[landRow, lockCol]));
 			Assert.True(Fallen(Board));
 		}
 
@@ -138,19 +151,19 @@ namespace Tests
 		[Fact]
 		public void LightningSkipsThePopupAfterTheFirstTime()
 		{
-			Level(26, "isLighting", 1);
-			Run("tap 0 5");
+			Level(17, "isLighting", 1);
+			Run("tap 3 5");
 			Assert.False(Obj("pLighting").activeSelf);
 			Assert.Equal(GameState.kStateSkillLighting, Gm.gameState);
 		}
 
 		[Theory]
 		[InlineData(7, PlayMode.kPlaySauHaiMode, 29, 0, 9)]
-		[InlineData(11, PlayMode.kPlayClassicMode, 27, 0, 9)]
+		[InlineData(11, PlayMode.kPlayClassicMode, 30, 0, 9)]
 		[InlineData(20, PlayMode.kPlaySauHaiMode, 24, 0, 9)]
-		[InlineData(26, PlayMode.kPlayTimeWaterMode, 12, 180, 5)]
-		[InlineData(36, PlayMode.kPlayTimeWaterMode, 16, 120, 5)]
-		[InlineData(37, PlayMode.kPlayClassicMode, 23, 0, 9)]
+		[InlineData(26, PlayMode.kPlayTimeWaterMode, 14, 180, 5)]
+		[InlineData(36, PlayMode.kPlayTimeWaterMode, 18, 120, 5)]
+		[InlineData(37, PlayMode.kPlayClassicMode, 26, 0, 9)]
 		public void LevelsHaveTheirModeMovesTimeAndRows(int level, PlayMode mode, int moves, int time, int rows)
 		{
 			Level(level);
