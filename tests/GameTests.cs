@@ -114,6 +114,7 @@ namespace Tests
 		{
 			Level(level, "TUT_" + level, 0);
 			Assert.True(Obj("pTUT").activeSelf);
+			Assert.Equal("0", Text("lblRow"));   // no hidden row is counted while the tutorial holds play
 			Assert.Equal(1, Saved("TUT_" + level));
 			char[,] before = Board;
 			Assert.True(Group(before, row, col) > 1);
@@ -319,19 +320,24 @@ namespace Tests
 			Assert.False(Gm.isSetting);
 		}
 
+		// isPlaying 1 is left by an earlier visit to the in-game shop.
 		[Theory]
-		[InlineData("PressedShop", "ShopScene")]
-		[InlineData("PressedBackInShop", "HomeScene")]
-		[InlineData("PressedPlay", "GameScene")]
-		[InlineData("PressedStart", "MapScene")]
-		public void ButtonHandlersLoadTheirScenes(string handler, string scene)
+		[InlineData("PressedShop", "ShopScene", 2, 8)]
+		[InlineData("PressedBackInShop", "HomeScene", 2, 8)]
+		[InlineData("PressedPlay", "GameScene", 2, 8)]
+		[InlineData("PressedPlay", "GameScene_TimeWater", 30, 0)]   // the loading screen picks the scene
+		[InlineData("PressedStart", "MapScene", 2, 8)]
+		public void ButtonHandlersLoadTheirScenes(string handler, string scene, int level, int row)
 		{
-			Level(2);
-			Run("tap 8 4");
+			Level(level, "isPlaying", 1);
+			Run("tap " + row + " 4");
+			Assert.True(Gm.winScore > 0);
 			Run("press ButtonController " + handler);
 			Assert.Equal(scene, Scene);
-			if (scene == "GameScene")
+			if (scene.StartsWith("GameScene"))
 				Assert.Equal(0, Gm.winScore);
+			if (scene == "ShopScene")
+				Assert.Equal(0, Pref("isPlaying"));
 		}
 
 		[Fact]

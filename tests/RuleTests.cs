@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -58,10 +60,14 @@ namespace Tests
 			Level(10, "NUMITEM2", 1);
 			Assert.Equal("1", Text("lblRow"));
 			Run("press Item2 PressedItem2");
-			Run("tap 8 4");
+			TapFrame(8, 4);
+			MapCreator creator = Object.FindObjectOfType<MapCreator>();
+			for (int f = 0; f < 300 && creator.totalRow != creator.visibleRow; f++)
+				Engine.Step(Host.FrameTime);
+			// The frame of the rise: a block lifted off the bottom row is no longer on the ground, so it can fall.
+			Assert.Empty(Blocks(b => b.isGround && b.row < 8));
 			Run("wait 1");
 			Assert.Equal("0", Text("lblRow"));
-			MapCreator creator = Object.FindObjectOfType<MapCreator>();
 			Assert.Equal(creator.visibleRow, creator.totalRow);
 			// The hidden row is the layout's first nine codes (the bottom row of the picture, left to right).
 			string[] codes = DBManager.shareManager.lsLevel.First(l => l.LevelID == 10).Material.Split(',');
@@ -91,6 +97,19 @@ namespace Tests
 			var expected = from r in Enumerable.Range(r0, r1 - r0 + 1) from c in Enumerable.Range(c0, c1 - c0 + 1) select r * 10 + c;
 			Assert.Equal(expected, hit);
 			Assert.Equal(1, Saved("NUMITEM" + item));
+		}
+
+		[Fact]
+		public void AShovelTapOnAnEmptyCellKeepsTheItemAndTheBoardPlayable()
+		{
+			Level(4, "NUMITEM2", 1);
+			Run("press Item2 PressedItem2");
+			Run("tap 0 4");
+			Assert.Equal(TouchState.kStateTouchUseItem2, Gm.touchState);
+			Assert.Equal(GameState.kStatePlaying, Gm.gameState);
+			Run("tap 7 2");
+			Assert.Equal(0, Saved("NUMITEM2"));
+			Assert.Equal(GameState.kStatePlaying, Gm.gameState);
 		}
 
 		[Fact]
@@ -146,6 +165,33 @@ namespace Tests
 			Run("tap 0 2");
 			Assert.Equal(2, Gm.numGift);
 			Assert.Equal(1, Count(Board, ch => ch == 'S'));
+		}
+
+		[Fact]
+		public void WithoutAColourPairTheIdleHintShowsNothingAndPlayGoesOn()
+		{
+			Level(4);
+			foreach (BlockController b in Gm.lsBlock)
+				b.type = BlockTypes.kBlockTypeDaXam;   // grey pairs are moves, but no colour pair is left to hint
+			Assert.True(Task.Run(() => Host.Frames(6)).Wait(30000), "the idle hint never returned");
+			Assert.Empty(Blocks(b => b.state == BlockState.kStatePhatSang));
+			Assert.Equal(GameState.kStatePlaying, Gm.gameState);
+		}
+
+		[Fact]
+		public void AStrikeSpreadsPastAGoneNeighbourToTheLitBlockAfterIt()
+		{
+			Level(17);
+			BlockController struck = Blocks(b => b.row == 0 && b.column == 1).Single();
+			BlockController lit = Blocks(b => b.row == 0 && b.column == 2).Single();
+			BlockController gone = Blocks(b => b.row == 0 && b.column == 8).Single();
+			Assert.Equal(struck.type, lit.type);
+			Object.Destroy(gone.gameObject);
+			Engine.Step(Host.FrameTime);
+			struck.lsNearblock = new List<BlockController> { gone, lit };
+			lit.ChangeState(BlockState.kStateLighting);
+			struck.ChangeState(BlockState.kStateDestroyNormal);
+			Assert.Equal(BlockState.kStateDestroyNormal, lit.state);
 		}
 
 		[Fact]
