@@ -110,12 +110,14 @@ namespace Tests
 			return sb.ToString();
 		}
 
-		/// <summary>True when no column has an empty cell under a block: everything has fallen.</summary>
+		/// <summary>True when no column has an empty cell under a block: everything has fallen (time water, 5 rows:
+		/// row 0 is the bottom).</summary>
 		protected static bool Fallen(char[,] board)
 		{
+			int rows = board.GetLength(0), up = rows == 5 ? 1 : -1;
 			for (int c = 0; c < 9; c++)
-				for (int r = 1; r < board.GetLength(0); r++)
-					if (board[r, c] == '.' && board[r - 1, c] != '.')
+				for (int r = 0; r < rows; r++)
+					if (r + up >= 0 && r + up < rows && board[r, c] == '.' && board[r + up, c] != '.')
 						return false;
 			return true;
 		}

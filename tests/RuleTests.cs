@@ -156,6 +156,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void NoColumnShiftCarriesAGiftBeingCollected()
+		{
+			Level(32);
+			foreach (string cell in new[] { "1 7", "2 4", "0 4" })
+				Run("tap " + cell);
+			Run("tap 1 2");   // the last gift goes while the columns beside it shift over
+			Run("wait 10");
+			Assert.True(Fallen(Board));
+			Assert.True(Object.FindObjectOfType<EndgameController>().winPopup.activeSelf);
+		}
+
+		[Fact]
 		public void SauHaiWithAClearPathUpIsCollected()
 		{
 			Level(7, "NUMITEM5", 1);
