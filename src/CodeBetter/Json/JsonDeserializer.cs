@@ -18,34 +18,26 @@ namespace CodeBetter.Json
 		/// Reads one JSON value, which must be all of the input, as a <typeparamref name="T"/>.
 		/// Object members are matched by name (case-sensitive) to public fields, settable public
 		/// properties and private fields whose name does not start with <paramref name="fieldPrefix"/>;
-		/// other names are skipped. Targets of type <see cref="Object"/> get a string, double, bool,
-		/// List&lt;object&gt; or Dictionary&lt;string, object&gt;.
+		/// the values of other names are read and skipped. Targets of type <see cref="Object"/> get a
+		/// string, double, bool, List&lt;object&gt; or, for a JSON object, a plain object.
 		/// </summary>
 		/// <exception cref="FormatException">The text is malformed or does not fit the type.</exception>
 		public static T Deserialize<T>(JsonReader reader, string fieldPrefix)
 		{
-			if (reader == null)
-				throw new ArgumentNullException("reader");
 			reader.Read();
-			Object value = ReadValue(reader, typeof(T), fieldPrefix ?? String.Empty, 0);
+			Object value = ReadValue(reader, typeof(T), fieldPrefix ?? String.Empty);
 			if (reader.Read() != JsonToken.EndOfInput)
 				throw reader.Error("Unexpected " + reader.Token + " after the end of the value");
 			return (T)value;
 		}
 
 		/// <summary>Reads the value that starts at the reader's current token.</summary>
-		private static Object ReadValue(JsonReader reader, Type type, string fieldPrefix, int depth)
+		private static Object ReadValue(JsonReader reader, Type type, string fieldPrefix)
 		{
-			if (depth > JsonSerializer.MaxDepth)
-				throw reader.Error("Nesting deeper than " + JsonSerializer.MaxDepth + " levels");
-			Type nullable = Nullable.GetUnderlyingType(type);
-			if (nullable != null && reader.Token != JsonToken.Null)
-				type = nullable;
-
 			switch (reader.Token)
 			{
 				case JsonToken.Null:
-					if (type.IsValueType && nullable == null)
+					if (type.IsValueType)
 						break;
 					return null;
 				case JsonToken.True:
@@ -59,10 +51,6 @@ namespace CodeBetter.Json
 						return text;
 					if (type == typeof(char) && text.Length == 1)
 						return text[0];
-					if (type.IsEnum)
-						return Enum.Parse(type, text);
-					if (IsNumeric(type))
-						return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 					break;
 				case JsonToken.Number:
 					if (type == typeof(Object))
@@ -76,11 +64,11 @@ namespace CodeBetter.Json
 					if (type == typeof(Object))
 						type = typeof(List<Object>);
 					if (typeof(IEnumerable).IsAssignableFrom(type) && type != typeof(string))
-						return ReadArray(reader, type, fieldPrefix, depth);
+						return ReadArray(reader, type, fieldPrefix);
 					break;
 				case JsonToken.StartObject:
 					if (!type.IsPrimitive && !type.IsEnum && !type.IsArray && type != typeof(string) && type != typeof(decimal))
-						return ReadObject(reader, type, fieldPrefix, depth);
+						return ReadObject(reader, type, fieldPrefix);
 					break;
 			}
 			throw reader.Error("Cannot read " + reader.Token + " as " + type);
@@ -104,7 +92,7 @@ namespace CodeBetter.Json
 			return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 		}
 
-		private static Object ReadArray(JsonReader reader, Type type, string fieldPrefix, int depth)
+		private static Object ReadArray(JsonReader reader, Type type, string fieldPrefix)
 		{
 			Type itemType = ListHelper.GetListItemType(type);
 			Type listType = type.IsInterface ? typeof(List<>).MakeGenericType(itemType) : type;
@@ -116,7 +104,7 @@ namespace CodeBetter.Json
 			{
 				while (true)
 				{
-					container.Add(ReadValue(reader, itemType, fieldPrefix, depth + 1));
+					container.Add(ReadValue(reader, itemType, fieldPrefix));
 					if (reader.Read() == JsonToken.EndArray)
 						break;
 					if (reader.Token != JsonToken.ElementSeparator)
@@ -133,30 +121,15 @@ namespace CodeBetter.Json
 			return container;
 		}
 
-		private static Object ReadObject(JsonReader reader, Type type, string fieldPrefix, int depth)
+		private static Object ReadObject(JsonReader reader, Type type, string fieldPrefix)
 		{
-			// Objects become dictionaries for object-typed and dictionary targets, else instances of the type.
-			if (type == typeof(Object))
-				type = typeof(Dictionary<string, Object>);
-			else if (type.IsInterface && type.IsGenericType && type.GetGenericArguments().Length == 2)
-				type = typeof(Dictionary<,>).MakeGenericType(type.GetGenericArguments());
+			// An object-typed target gets a plain object, which has no members, so every value is skipped.
 			if (type.IsAbstract)
 				throw reader.Error("Cannot read an object as " + type);
 			Object instance = Activator.CreateInstance(type, true);
-			IDictionary dictionary = instance as IDictionary;
-			Type keyType = typeof(Object);
-			Type valueType = typeof(Object);
-			if (dictionary != null && type.IsGenericType && type.GetGenericArguments().Length == 2)
-			{
-				keyType = type.GetGenericArguments()[0];
-				valueType = type.GetGenericArguments()[1];
-			}
 			Dictionary<string, MemberInfo> members = new Dictionary<string, MemberInfo>(StringComparer.Ordinal);
-			if (dictionary == null)
-			{
-				foreach (MemberInfo member in JsonSerializer.GetMembers(type, fieldPrefix, true))
-					members[member.Name] = member;
-			}
+			foreach (MemberInfo member in JsonSerializer.GetMembers(type, fieldPrefix, true))
+				members[member.Name] = member;
 
 			if (reader.Read() == JsonToken.EndObject)
 				return instance;
@@ -170,14 +143,12 @@ namespace CodeBetter.Json
 				reader.Read();
 
 				MemberInfo member;
-				if (dictionary != null)
-					dictionary[Convert.ChangeType(name, keyType, CultureInfo.InvariantCulture)] = ReadValue(reader, valueType, fieldPrefix, depth + 1);
-				else if (!members.TryGetValue(name, out member))
-					ReadValue(reader, typeof(Object), fieldPrefix, depth + 1);
+				if (!members.TryGetValue(name, out member))
+					ReadValue(reader, typeof(Object), fieldPrefix);
 				else if (member is FieldInfo)
-					((FieldInfo)member).SetValue(instance, ReadValue(reader, ((FieldInfo)member).FieldType, fieldPrefix, depth + 1));
+					((FieldInfo)member).SetValue(instance, ReadValue(reader, ((FieldInfo)member).FieldType, fieldPrefix));
 				else
-					((PropertyInfo)member).SetValue(instance, ReadValue(reader, ((PropertyInfo)member).PropertyType, fieldPrefix, depth + 1), null);
+					((PropertyInfo)member).SetValue(instance, ReadValue(reader, ((PropertyInfo)member).PropertyType, fieldPrefix), null);
 
 				if (reader.Read() == JsonToken.EndObject)
 					return instance;

@@ -44,8 +44,6 @@ namespace CodeBetter.Json
 		/// <summary>Reads text from <paramref name="input"/>, which Dispose closes.</summary>
 		public JsonReader(TextReader input)
 		{
-			if (input == null)
-				throw new ArgumentNullException("input");
 			_reader = input;
 		}
 

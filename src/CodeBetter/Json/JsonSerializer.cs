@@ -11,33 +11,26 @@ namespace CodeBetter.Json
 	/// </summary>
 	public static class JsonSerializer
 	{
-		/// <summary>Deeper nesting than this is taken for a cycle and rejected.</summary>
-		internal const int MaxDepth = 100;
-
 		/// <summary>
 		/// Writes <paramref name="instance"/> as JSON and flushes the writer. Strings, chars, booleans,
-		/// numbers and enums (as numbers) are written as values; dictionaries as objects; other
-		/// enumerables as arrays; other objects as objects of their public fields, public readable
-		/// properties and private fields whose name does not start with <paramref name="fieldPrefix"/>
-		/// (an empty prefix leaves out every private field).
+		/// numbers and enums (as numbers) are written as values; enumerables as arrays; other objects
+		/// as objects of their public fields, public readable properties and private fields whose
+		/// name does not start with <paramref name="fieldPrefix"/> (an empty prefix leaves out every
+		/// private field).
 		/// </summary>
 		public static void Serialize(JsonWriter writer, Object instance, string fieldPrefix)
 		{
-			if (writer == null)
-				throw new ArgumentNullException("writer");
-			Write(writer, instance, fieldPrefix ?? String.Empty, 0);
+			Write(writer, instance, fieldPrefix ?? String.Empty);
 			writer.Flush();
 		}
 
-		private static void Write(JsonWriter writer, Object value, string fieldPrefix, int depth)
+		private static void Write(JsonWriter writer, Object value, string fieldPrefix)
 		{
 			if (value == null)
 			{
 				writer.WriteNull();
 				return;
 			}
-			if (depth > MaxDepth)
-				throw new InvalidOperationException("Objects are nested more than " + MaxDepth + " levels deep (circular reference?) at type " + value.GetType() + ".");
 
 			// Enums report the type code of their underlying type, so they are written as numbers.
 			switch (Convert.GetTypeCode(value))
@@ -72,21 +65,11 @@ namespace CodeBetter.Json
 					return;
 			}
 
-			if (value is IDictionary)
-			{
-				writer.WriteStartObject();
-				foreach (DictionaryEntry entry in (IDictionary)value)
-				{
-					writer.WriteName(Convert.ToString(entry.Key, CultureInfo.InvariantCulture));
-					Write(writer, entry.Value, fieldPrefix, depth + 1);
-				}
-				writer.WriteEndObject();
-			}
-			else if (value is IEnumerable)
+			if (value is IEnumerable)
 			{
 				writer.WriteStartArray();
 				foreach (Object item in (IEnumerable)value)
-					Write(writer, item, fieldPrefix, depth + 1);
+					Write(writer, item, fieldPrefix);
 				writer.WriteEndArray();
 			}
 			else
@@ -97,7 +80,7 @@ namespace CodeBetter.Json
 					writer.WriteName(member.Name);
 					FieldInfo field = member as FieldInfo;
 					Object memberValue = field != null ? field.GetValue(value) : ((PropertyInfo)member).GetValue(value, null);
-					Write(writer, memberValue, fieldPrefix, depth + 1);
+					Write(writer, memberValue, fieldPrefix);
 				}
 				writer.WriteEndObject();
 			}

@@ -43,8 +43,6 @@ namespace CodeBetter.Json
 
 		private JsonWriter(TextWriter writer, bool ownsWriter)
 		{
-			if (writer == null)
-				throw new ArgumentNullException("writer");
 			_writer = writer;
 			_ownsWriter = ownsWriter;
 		}
@@ -111,22 +109,16 @@ namespace CodeBetter.Json
 			WriteRaw(value.ToString(CultureInfo.InvariantCulture));
 		}
 
-		/// <summary>Writes a round-trippable number; NaN and infinities, which JSON lacks, are written as strings.</summary>
+		/// <summary>Writes a round-trippable number.</summary>
 		public void WriteNumber(double value)
 		{
-			if (Double.IsNaN(value) || Double.IsInfinity(value))
-				WriteString(value.ToString(CultureInfo.InvariantCulture));
-			else
-				WriteRaw(value.ToString("R", CultureInfo.InvariantCulture));
+			WriteRaw(value.ToString("R", CultureInfo.InvariantCulture));
 		}
 
-		/// <summary>Writes a round-trippable number; NaN and infinities, which JSON lacks, are written as strings.</summary>
+		/// <summary>Writes a round-trippable number.</summary>
 		public void WriteNumber(float value)
 		{
-			if (Single.IsNaN(value) || Single.IsInfinity(value))
-				WriteString(value.ToString(CultureInfo.InvariantCulture));
-			else
-				WriteRaw(value.ToString("G9", CultureInfo.InvariantCulture));
+			WriteRaw(value.ToString("G9", CultureInfo.InvariantCulture));
 		}
 
 		public void WriteBoolean(bool value)
