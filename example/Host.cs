@@ -16,6 +16,7 @@ public class Host
 	public const float FrameTime = 1f / 30;
 	const int MinSettleFrames = 15;     // 0.5 s
 	const int MaxSettleFrames = 450;    // 15 s
+	const int StarsRestFrames = 45;     // 1.5 s: the win popup shows its stars one at a time
 
 	bool quit;
 
@@ -210,25 +211,27 @@ public class Host
 
 	// ---- settling ----
 
-	/// <summary>Runs at least 0.5 s of frames, then until nothing moves, no scene load is under way and the popups
-	/// are quiet; at most 15 s.</summary>
+	/// <summary>Runs at least 0.5 s of frames, then until nothing moves, no scene load is under way, the popups
+	/// are quiet and an open win popup has shown no new star for 1.5 s; at most 15 s.</summary>
 	void Settle()
 	{
 		string scene = Application.loadedLevelName;
+		int stars = WinStars();
 		int sinceChange = 0;
 		for (int f = 0; f < MaxSettleFrames && !Engine.QuitRequested; f++)
 		{
 			Engine.Step(FrameTime);
-			if (Application.loadedLevelName != scene)
+			if (Application.loadedLevelName != scene || WinStars() != stars)
 			{
 				scene = Application.loadedLevelName;
+				stars = WinStars();
 				sinceChange = 0;
 			}
 			else
 			{
 				sinceChange++;
 			}
-			if (f + 1 >= MinSettleFrames && sinceChange >= MinSettleFrames && Quiet())
+			if (f + 1 >= MinSettleFrames && sinceChange >= (stars < 0 ? MinSettleFrames : StarsRestFrames) && Quiet())
 				return;
 		}
 	}
@@ -260,8 +263,7 @@ public class Host
 			if (a != null && go.GetComponent<ItemRenderer>() != null && !a.GetBool("invi"))
 				return false;   // an item is playing
 		}
-		EndgameController end = Object.FindObjectOfType<EndgameController>();
-		return end == null || !end.winPopup.activeSelf || StarsShown(end) >= StarsWon(gm);
+		return true;
 	}
 
 	static bool Destroying(BlockState s)
@@ -276,9 +278,11 @@ public class Host
 		return end.lsStar.Count(s => !s.GetComponent<Animator>().GetBool("invisible"));
 	}
 
-	static int StarsWon(GameManager gm)
+	/// <summary>The stars shown on the open win popup, or -1 when no win popup is open.</summary>
+	static int WinStars()
 	{
-		return gm.lsPointStar == null ? 0 : gm.lsPointStar.Take(3).Count(p => gm.winScore >= p);
+		EndgameController end = Object.FindObjectOfType<EndgameController>();
+		return end == null || !end.winPopup.activeSelf ? -1 : StarsShown(end);
 	}
 
 	// ---- the screen ----
