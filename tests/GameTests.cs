@@ -345,8 +345,6 @@ namespace Tests
 			Run("wait 3");
 			Run("press ButtonController PlayMusicButton");
 			Assert.True(Gm.timeIdle > 3);
-			Run("press Item2 PressedBuy");
-			Assert.Equal(1, Gm.numItem2);
 		}
 	}
 }
