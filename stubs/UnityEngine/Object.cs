@@ -43,8 +43,6 @@ namespace UnityEngine
 
 		public override int GetHashCode() { return base.GetHashCode(); }
 
-		public override string ToString() { return objectName + " (" + GetType().Name + ")"; }
-
 		/// <summary>Marks the object; it goes at the end of the frame (a GameObject with its children).</summary>
 		public static void Destroy(Object obj)
 		{

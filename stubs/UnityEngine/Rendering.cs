@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public int sortingOrder;
 		/// <summary>Sprite size in the renderer's local units (host-facing).</summary>
 		public Vector2 size = new Vector2(1, 1);
@@ -87,8 +86,6 @@ namespace UnityEngine
 		static readonly int[] numbers = { 0, 5, 8, 9 };
 
 		public int value;
-
-		public static implicit operator int(LayerMask mask) { return mask.value; }
 
 		public static implicit operator LayerMask(int value)
 		{
