@@ -180,12 +180,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void WithoutAColourPairTheIdleHintShowsNothingAndPlayGoesOn()
+		public async Task WithoutAColourPairTheIdleHintShowsNothingAndPlayGoesOn()
 		{
 			Level(4);
 			foreach (BlockController b in Gm.lsBlock)
 				b.type = BlockTypes.kBlockTypeDaXam;   // grey pairs are moves, but no colour pair is left to hint
-			Assert.True(Task.Run(() => Host.Frames(6)).Wait(30000), "the idle hint never returned");
+			Task frames = Task.Run(() => Host.Frames(6));
+			Assert.Same(frames, await Task.WhenAny(frames, Task.Delay(30000)));   // else the idle hint never returned
 			Assert.Empty(Blocks(b => b.state == BlockState.kStatePhatSang));
 			Assert.Equal(GameState.kStatePlaying, Gm.gameState);
 		}
