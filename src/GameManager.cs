@@ -3429,10 +3429,10 @@ public class GameManager : MonoBehaviour {
 					bgFX.SetActive(false); 
 				}
 			}
-			// Set up normal state, also for a lit block that no strike reached
+			// Set up normal state
 			for(int i=0; i<lsBlock.Count;i++)
 			{
-				if(lsBlock[i]!=null && type!=BlockTypes.kBlockTypeDaDen && (lsBlock[i].state==BlockState.kStatePhatSang || lsBlock[i].state==BlockState.kStateLighting))
+				if(lsBlock[i]!=null && type!=BlockTypes.kBlockTypeDaDen && lsBlock[i].state==BlockState.kStatePhatSang)
 				{
 					lsBlock[i].ChangeState(BlockState.kStateNormal);
 				}
