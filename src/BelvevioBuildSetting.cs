@@ -209,9 +209,7 @@ public class BelvevioBuildSetting : ScriptableObject
 
 	public string GetPopupAdId()
 	{
-		// The platform comes from the static instance field, not from this object, so Instance
-		// must have been read first. The language still comes from this object.
-		switch (instance._selectedPlatformID)
+		switch (SelectedPlatformID)
 		{
 		case 0:
 			switch (SelectedLanguageID)
@@ -250,8 +248,7 @@ public class BelvevioBuildSetting : ScriptableObject
 
 	public string GetBannerAdId()
 	{
-		// As in GetPopupAdId, the platform is read from the static instance field.
-		switch (instance._selectedPlatformID)
+		switch (SelectedPlatformID)
 		{
 		case 0:
 			switch (SelectedLanguageID)

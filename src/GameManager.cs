@@ -229,8 +229,8 @@ public class GameManager : MonoBehaviour {
 
     // Use this for initialization
 	void Start () {
-		_instance.touchState = TouchState.kStateTouchNormal;
-		_instance.gameState = GameState.kStatePlaying;
+		shareManager.touchState = TouchState.kStateTouchNormal;
+		shareManager.gameState = GameState.kStatePlaying;
 
 		totalScore = PlayerPrefs.GetInt("TOTALMONEY");
         winScore = 0;
@@ -1097,7 +1097,7 @@ public class GameManager : MonoBehaviour {
 
             	// Touches that hit the UI layer are ignored for the lighting drag, so pressing HUD
             	// buttons does not move or fire the skill.
-            	if (Physics.Raycast (ray, out hit, Mathf.Infinity, LayerMask.NameToLayer ("UI")))
+            	if (Physics.Raycast (ray, out hit, Mathf.Infinity, 1 << LayerMask.NameToLayer ("UI")))
 				{
 					Debug.Log("A1");
 					return;
@@ -3272,7 +3272,7 @@ public class GameManager : MonoBehaviour {
 			if(maxReach2<finishRow && maxReach2 != 9)
 			{
 				
-				Vector3 maxReached = new Vector3(firstBlock.transform.localPosition.x-finishCol*w,firstBlock.transform.localPosition.y-(maxReach2)*h,1);
+				Vector3 maxReached = new Vector3(firstBlock.transform.localPosition.x-finishCol*w,firstBlock.transform.localPosition.y-(maxReach2-1)*h,1);
 				path.Add(maxReached);
 			}
 				Vector3 target = new Vector3(firstBlock.transform.localPosition.x-finishCol*w,firstBlock.transform.localPosition.y-finishRow*h,1);

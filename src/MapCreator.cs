@@ -371,8 +371,7 @@ public class MapCreator : MonoBehaviour {
 				
 
 				
-				// Unknown codes fall back to the Cam colour after logging. Ice codes and -4 are
-				// absent from this table, so they also become Cam here.
+				// Unknown codes fall back to the Cam colour after logging.
 				BlockTypes type = BlockTypes.kBlockTypeColorCam;
 				
 				if (typenumber == -3)
@@ -411,6 +410,10 @@ public class MapCreator : MonoBehaviour {
 					type = BlockTypes.kBlockTypeKhoaTim;
 				else if (typenumber == 17)
 					type = BlockTypes.kBlockTypeKhoaXDuong;
+				else if (111 <= typenumber && typenumber <= 117)
+					type = (BlockTypes)typenumber;
+				else if (typenumber == -4)
+					type = BlockTypes.kBlockTypeFrozen;
 				else if (typenumber == 1000)
 					type = BlockTypes.kBlockTypeNone;
 				else

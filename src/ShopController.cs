@@ -269,7 +269,7 @@ public class ShopController : MonoBehaviour {
 	// Xac nhan mua hangm chon mua
 	public void PressedBuy()
 	{
-		if (isShoping)
+		if (isShoping || iPack == 0)
 			return;
 		if (audioButton != null) {
 			audioButton.Play ();

@@ -95,11 +95,11 @@ namespace Tests
 		[InlineData(2, 1, "", "popup-ios-en")]
 		[InlineData(2, 5, "", "")]
 		[InlineData(4, 0, "", "")]
-		public void AdIdsTakeThePlatformFromTheSharedInstance(int sharedPlatform, int language, string banner, string popup)
+		public void AdIdsFollowThePlatformAndLanguage(int platform, int language, string banner, string popup)
 		{
-			BelvevioBuildSetting.Instance.SelectedPlatformID = sharedPlatform;
-			// This object's own platform is not read.
-			BelvevioBuildSetting s = Make(3 - sharedPlatform % 3, language);
+			// Another settings object's platform is not read.
+			BelvevioBuildSetting.Instance.SelectedPlatformID = 3 - platform % 3;
+			BelvevioBuildSetting s = Make(platform, language);
 			Assert.Equal(banner, s.GetBannerAdId() ?? "");
 			Assert.Equal(popup, s.GetPopupAdId() ?? "");
 		}

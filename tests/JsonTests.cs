@@ -116,5 +116,11 @@ namespace Tests
 		{
 			Assert.Throws<FormatException>(() => Converter.Deserialize<object>(json));
 		}
+
+		[Fact]
+		public void AnArrayIntoAListTypeThatCannotBeFilledThrows()
+		{
+			Assert.Throws<FormatException>(() => Converter.Deserialize<System.Collections.CollectionBase>("[1]"));
+		}
 	}
 }

@@ -156,6 +156,24 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TimeWaterLayoutsKeepTheirIceAndFrozenCodes()
+		{
+			// Level 26 with its first three codes (the bottom row's cells 8, 7, 6) made ice, frozen and ice.
+			string script = System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources/Game.sql");
+			string original = System.IO.File.ReadAllText(script);
+			System.IO.File.WriteAllText(script, original.Replace("(26, 26, '1,6,6,", "(26, 26, '111,-4,116,"));
+			try
+			{
+				Level(26);
+			}
+			finally
+			{
+				System.IO.File.WriteAllText(script, original);
+			}
+			Assert.Equal("#%#", "" + Board[0, 8] + Board[0, 7] + Board[0, 6]);
+		}
+
+		[Fact]
 		public void NoColumnShiftCarriesAGiftBeingCollected()
 		{
 			Level(32);

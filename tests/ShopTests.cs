@@ -99,6 +99,7 @@ namespace Tests
 		public void CloseShutsTheDialogElseLeavesForTheMap(string close)
 		{
 			Shop(10);
+			Run("press ShopController PressedPack1");
 			Run("press ShopController PressedBuy");
 			Run(close);
 			Assert.Equal("ShopScene", Scene);

@@ -78,7 +78,7 @@ namespace CodeBetter.Json.Helpers
             else if (listType.GetConstructor(BindingFlags.Instance | BindingFlags.Public, null,
                   new Type[] { }, null) != null)
                 return (IList)Activator.CreateInstance(listType);
-            else if (_IReadonlyGenericType.IsAssignableFrom(listType.GetGenericTypeDefinition()))
+            else if (listType.IsGenericType && _IReadonlyGenericType.IsAssignableFrom(listType.GetGenericTypeDefinition()))
             {
                 // ReadOnlyCollection has no parameterless constructor, so a writable List of the
                 // item type is filled instead. isReadOnly tells the caller to wrap the result
