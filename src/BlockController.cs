@@ -617,8 +617,8 @@ public class BlockController : MonoBehaviour
 
         BlockController block = (BlockController)GetComponent(typeof(BlockController));
 
-        // Removing at index i and then continuing skips the entry that moves into slot i. That
-        // entry is checked the next time this runs.
+        // A destroyed entry is removed and i steps back, so the entry that moves into slot i is
+        // still checked.
         for (int i = 0; i < lsBlock.Count; i++)
         {
             BlockController controller = lsBlock[i];
@@ -626,7 +626,7 @@ public class BlockController : MonoBehaviour
             if (controller == null)
             {
                 lsBlock.RemoveAt(i);
-
+                i--;
                 continue;
             }
             if (controller.state == BlockState.kStateLoading)
@@ -786,7 +786,7 @@ public class BlockController : MonoBehaviour
             if (controller == null)
             {
                 lsBlock.RemoveAt(i);
-
+                i--;
                 continue;
             }
             if (controller.state == BlockState.kStateLoading)
