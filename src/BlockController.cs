@@ -329,11 +329,11 @@ public class BlockController : MonoBehaviour
 
         // A gift counts as collected only when it rests on the ground row. Outside time-water
         // mode, every row must also be visible.
-        if (isGround && type == BlockTypes.kBlockTypeQua && !isMoving)
+        if (isGround && type == BlockTypes.kBlockTypeGift && !isMoving)
         {
             if (playMode == PlayMode.kPlayTimeWaterMode)
             {
-                if (type == BlockTypes.kBlockTypeQua)
+                if (type == BlockTypes.kBlockTypeGift)
                 {
                     WinGift();
                 }
@@ -341,7 +341,7 @@ public class BlockController : MonoBehaviour
             }
             else
             {
-                if (creator.visibleRow == creator.totalRow && type == BlockTypes.kBlockTypeQua)
+                if (creator.visibleRow == creator.totalRow && type == BlockTypes.kBlockTypeGift)
                 {
                     WinGift();
                 }
@@ -850,7 +850,7 @@ public class BlockController : MonoBehaviour
             {
                 animator.SetInteger("State", 1);
 
-                if ((type >= BlockTypes.kBlockTypeFrznColorCam && type <= BlockTypes.kBlockTypeFrznColorXDuong) || type == BlockTypes.kBlockTypeFrozen)
+                if ((type >= BlockTypes.kBlockTypeBangCam && type <= BlockTypes.kBlockTypeBangXDuong) || type == BlockTypes.kBlockTypeFrozen)
                 {
                     if (tempBlock != null)
                         tempBlock.gameObject.SetActive(true);
@@ -877,11 +877,11 @@ public class BlockController : MonoBehaviour
                         {
                             if (controller.state == BlockState.kStateNormal || controller.state == BlockState.kStateLighting || controller.state == BlockState.kStatePhatSang || controller.state == BlockState.kStateEffectByItem3)
                             {
-                                if (controller.type >= BlockTypes.kBlockTypeFrjColorCam && controller.type <= BlockTypes.kBlockTypeFrjColorXDuong)
+                                if (controller.type >= BlockTypes.kBlockTypeKhoaCam && controller.type <= BlockTypes.kBlockTypeKhoaXDuong)
                                 {
                                     break;
                                 }
-                                if (controller.type >= BlockTypes.kBlockTypeFrznColorCam && controller.type <= BlockTypes.kBlockTypeFrznColorXDuong)
+                                if (controller.type >= BlockTypes.kBlockTypeBangCam && controller.type <= BlockTypes.kBlockTypeBangXDuong)
                                 {
                                     break;
                                 }
@@ -900,7 +900,7 @@ public class BlockController : MonoBehaviour
                         }
                         else
                         {
-                            if (controller.type == BlockTypes.kBlockTypeDaXam || controller.type == BlockTypes.kBlockTypeFrozen || (controller.type >= BlockTypes.kBlockTypeFrjColorCam && controller.type <= BlockTypes.kBlockTypeFrjColorXDuong) || (controller.type >= BlockTypes.kBlockTypeFrznColorCam && controller.type <= BlockTypes.kBlockTypeFrznColorXDuong))
+                            if (controller.type == BlockTypes.kBlockTypeDaXam || controller.type == BlockTypes.kBlockTypeFrozen || (controller.type >= BlockTypes.kBlockTypeKhoaCam && controller.type <= BlockTypes.kBlockTypeKhoaXDuong) || (controller.type >= BlockTypes.kBlockTypeBangCam && controller.type <= BlockTypes.kBlockTypeBangXDuong))
                             {
                                 if (type >= BlockTypes.kBlockTypeColorCam && type <= BlockTypes.kBlockTypeColorXDuong && controller.gameObject != null)
                                 {
@@ -930,7 +930,7 @@ public class BlockController : MonoBehaviour
         }
         else if (newState == BlockState.kStateLoading)
         {
-            if ((type >= BlockTypes.kBlockTypeColorCam && type <= BlockTypes.kBlockTypeColorXDuong) || (type >= BlockTypes.kBlockTypeFrjColorCam && type <= BlockTypes.kBlockTypeFrjColorXDuong) || (type >= BlockTypes.kBlockTypeFrznColorCam && type <= BlockTypes.kBlockTypeFrznColorXDuong) || type == BlockTypes.kBlockTypeDaXam)
+            if ((type >= BlockTypes.kBlockTypeColorCam && type <= BlockTypes.kBlockTypeColorXDuong) || (type >= BlockTypes.kBlockTypeKhoaCam && type <= BlockTypes.kBlockTypeKhoaXDuong) || (type >= BlockTypes.kBlockTypeBangCam && type <= BlockTypes.kBlockTypeBangXDuong) || type == BlockTypes.kBlockTypeDaXam)
             {
                 animator.SetInteger("State", -2);
             }
@@ -938,7 +938,7 @@ public class BlockController : MonoBehaviour
         else if (newState == BlockState.kStateNormal)
         {
             // Both branches set animator state 0.
-            if (type >= BlockTypes.kBlockTypeFrznColorCam && type <= BlockTypes.kBlockTypeFrznColorXDuong)
+            if (type >= BlockTypes.kBlockTypeBangCam && type <= BlockTypes.kBlockTypeBangXDuong)
             {
 
                 animator.SetInteger("State", 0);
@@ -1018,7 +1018,7 @@ public class BlockController : MonoBehaviour
 
             // Frozen blocks take the normal destroy path instead, so the spreading and the shown
             // companion object apply to them too.
-            if ((type >= BlockTypes.kBlockTypeFrznColorCam && type <= BlockTypes.kBlockTypeFrznColorXDuong) || type == BlockTypes.kBlockTypeFrozen)
+            if ((type >= BlockTypes.kBlockTypeBangCam && type <= BlockTypes.kBlockTypeBangXDuong) || type == BlockTypes.kBlockTypeFrozen)
             {
                 ChangeState(BlockState.kStateDestroyNormal);
             }
@@ -1206,7 +1206,7 @@ public class BlockController : MonoBehaviour
             return;
         }
 
-        if (type == BlockTypes.kBlockTypeQua)
+        if (type == BlockTypes.kBlockTypeGift)
         {
             ChangeState(BlockState.kStateGiftDestroy);
         }

@@ -48,7 +48,7 @@ public class ButtonController : MonoBehaviour {
 		// While a panel is open, only the tutorial step asking for this exact item gets through;
 		// every other press is ignored.
 		if(gameManager.isSetting) {
-			if(state == GameState.kStateSettingTut &&
+			if(state == GameState.kStateTUT &&
 				gameManager.tutState == 1 && gameManager.tutType == TutItemType.kTutTypeBua) {
 				gameManager.imgItem1.transform.localScale = new Vector3(1,1,0);
 				gameManager.imgItem = gameManager.imgItem1;
@@ -113,7 +113,7 @@ public class ButtonController : MonoBehaviour {
 		GameState state = gameManager.gameState;
 
 		if(gameManager.isSetting) {
-			if(state == GameState.kStateSettingTut &&
+			if(state == GameState.kStateTUT &&
 			   gameManager.tutState == 1 && gameManager.tutType == TutItemType.kTutTypeXeng) {
 				gameManager.imgItem2.transform.localScale = new Vector3(1,1,0);
 				gameManager.imgItem = gameManager.imgItem2;
@@ -175,7 +175,7 @@ public class ButtonController : MonoBehaviour {
 		GameState state = gameManager.gameState;
 		
 		if(gameManager.isSetting) {
-			if(state == GameState.kStateSettingTut &&
+			if(state == GameState.kStateTUT &&
 			   gameManager.tutState == 1 && gameManager.tutType == TutItemType.kTutTypeDoiMau) {
 				gameManager.imgItem3.transform.localScale = new Vector3(1,1,0);
 				gameManager.imgItem = gameManager.imgItem3;
@@ -239,7 +239,7 @@ public class ButtonController : MonoBehaviour {
 		GameState state = gameManager.gameState;
 		
 		if(gameManager.isSetting) {
-			if(state == GameState.kStateSettingTut &&
+			if(state == GameState.kStateTUT &&
 			   gameManager.tutState == 1 && gameManager.tutType == TutItemType.kTutTypeBom) {
 				gameManager.imgItem4.transform.localScale = new Vector3(1,1,0);
 				gameManager.imgItem = gameManager.imgItem4;
@@ -300,7 +300,7 @@ public class ButtonController : MonoBehaviour {
 		GameState state = gameManager.gameState;
 		
 		if(gameManager.isSetting) {
-			if(state == GameState.kStateSettingTut &&
+			if(state == GameState.kStateTUT &&
 			   gameManager.tutState == 1 && gameManager.tutType == TutItemType.kTutTypeDuc) {
 				gameManager.imgItem5.transform.localScale = new Vector3(1,1,0);
 				gameManager.imgItem = gameManager.imgItem5;

@@ -7,7 +7,6 @@
 public enum BlockTypes
 {
 	kBlockTypeGift = 0,
-	kBlockTypeQua = 0,
 	kBlockTypeColorCam = 1,
 	kBlockTypeColorXanhLa = 2,
 	kBlockTypeColorHong = 3,
@@ -33,19 +32,7 @@ public enum BlockTypes
 	kBlockTypeDaDen = -2,
 	kBlockTypeSauHai = -3,
 	kBlockTypeFrozen = -4,
-	kBlockTypeNone = 1000,
-
-	// Range bounds: the plain colours, the locked colours and the ice colours.
-	kBlockTypeDo = 1,
-	kBlockTypeXanh = 7,
-	kBlockTypeSuDo = 11,
-	kBlockTypeSuXanh = 17,
-	kBlockTypeFrjColorCam = 11,
-	kBlockTypeFrjColorXDuong = 17,
-	kBlockTypeDo1 = 111,
-	kBlockTypeXanh1 = 117,
-	kBlockTypeFrznColorCam = 111,
-	kBlockTypeFrznColorXDuong = 117
+	kBlockTypeNone = 1000
 }
 
 public enum BlockState
@@ -77,9 +64,7 @@ public enum GameState
 	kStateAutoGame,
 	kStateWinning,
 	kStateLosing,
-	kStateTUT,
-	// ShowTutorial sets the tutorial state as kStateTUT and ButtonController reads it under this name.
-	kStateSettingTut = kStateTUT
+	kStateTUT
 }
 
 public enum TouchState

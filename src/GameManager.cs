@@ -873,13 +873,13 @@ public class GameManager : MonoBehaviour {
 						}
 
 						// Check condition touch to beat item 1
-						if (isTouch && ((blockBeHitted.type >= BlockTypes.kBlockTypeDo && blockBeHitted.type <= BlockTypes.kBlockTypeXanh)
-								|| (blockBeHitted.type >= BlockTypes.kBlockTypeDo1 && blockBeHitted.type <= BlockTypes.kBlockTypeXanh1) || blockBeHitted.type == BlockTypes.kBlockTypeDaXam || blockBeHitted.type == BlockTypes.kBlockTypeFrozen)) {    
+						if (isTouch && ((blockBeHitted.type >= BlockTypes.kBlockTypeColorCam && blockBeHitted.type <= BlockTypes.kBlockTypeColorXDuong)
+								|| (blockBeHitted.type >= BlockTypes.kBlockTypeBangCam && blockBeHitted.type <= BlockTypes.kBlockTypeBangXDuong) || blockBeHitted.type == BlockTypes.kBlockTypeDaXam || blockBeHitted.type == BlockTypes.kBlockTypeFrozen)) {    
 								
 								
 								item1.transform.position =  new Vector3 (position.x + blockBeHitted.rTransform.GetComponent<Renderer> ().bounds.size.x * 1.8f, position.y, 1);
 								item1.GetComponent<ItemRenderer> ().VisibleItem ();
-						} else if (isTouch && blockBeHitted.type >= BlockTypes.kBlockTypeSuDo && blockBeHitted.type <= BlockTypes.kBlockTypeSuXanh) {
+						} else if (isTouch && blockBeHitted.type >= BlockTypes.kBlockTypeKhoaCam && blockBeHitted.type <= BlockTypes.kBlockTypeKhoaXDuong) {
 								item1.transform.position=new Vector3(position.x+blockBeHitted.rTransform.GetComponent<Renderer>().bounds.size.x,position.y,1);
 							item1.GetComponent<ItemRenderer>().VisibleItem();
 						}else
@@ -908,9 +908,9 @@ public class GameManager : MonoBehaviour {
 								if (position.y> bTemp.min.y &&  position.y <bTemp.max.y)
 								{
 									
-									if((temp.type>= BlockTypes.kBlockTypeDo && temp.type <=BlockTypes.kBlockTypeXanh)||
-									(temp.type>= BlockTypes.kBlockTypeSuDo && temp.type <=BlockTypes.kBlockTypeSuXanh)||
-									(temp.type>= BlockTypes.kBlockTypeDo1 && temp.type <=BlockTypes.kBlockTypeXanh1)
+									if((temp.type>= BlockTypes.kBlockTypeColorCam && temp.type <=BlockTypes.kBlockTypeColorXDuong)||
+									(temp.type>= BlockTypes.kBlockTypeKhoaCam && temp.type <=BlockTypes.kBlockTypeKhoaXDuong)||
+									(temp.type>= BlockTypes.kBlockTypeBangCam && temp.type <=BlockTypes.kBlockTypeBangXDuong)
 									|| temp.type == BlockTypes.kBlockTypeDaXam
 									|| temp.type ==BlockTypes.kBlockTypeFrozen)
 									{
@@ -948,7 +948,7 @@ public class GameManager : MonoBehaviour {
 						if (_isTouch) {
 							Debug.Log ("--- HIT CORRECT ITEM 3 ---");
 							BlockTypes type1 =blockBeHitted.type;
-							if(type1>= BlockTypes.kBlockTypeDo && type1<=BlockTypes.kBlockTypeXanh 
+							if(type1>= BlockTypes.kBlockTypeColorCam && type1<=BlockTypes.kBlockTypeColorXDuong 
 								&& blockBeHitted.state!=BlockState.kStateLoading)
 							
 							{
@@ -1009,9 +1009,9 @@ public class GameManager : MonoBehaviour {
 								if (tempRow >= row - 1 && tempRow <= row + 1 && 
 									tempCol >= col - 1 && tempCol <= col + 1)
 								{
-									if((temp.type>= BlockTypes.kBlockTypeDo && temp.type <=BlockTypes.kBlockTypeXanh)||
-									(temp.type>= BlockTypes.kBlockTypeSuDo && temp.type <=BlockTypes.kBlockTypeSuXanh)||
-									(temp.type>= BlockTypes.kBlockTypeDo1 && temp.type <=BlockTypes.kBlockTypeXanh1)
+									if((temp.type>= BlockTypes.kBlockTypeColorCam && temp.type <=BlockTypes.kBlockTypeColorXDuong)||
+									(temp.type>= BlockTypes.kBlockTypeKhoaCam && temp.type <=BlockTypes.kBlockTypeKhoaXDuong)||
+									(temp.type>= BlockTypes.kBlockTypeBangCam && temp.type <=BlockTypes.kBlockTypeBangXDuong)
 									|| temp.type == BlockTypes.kBlockTypeDaXam
 									|| temp.type ==BlockTypes.kBlockTypeFrozen)
 									{
@@ -1044,9 +1044,9 @@ public class GameManager : MonoBehaviour {
 									Bounds b = temp.rTransform.GetComponent<Renderer>().bounds;
 									// Item5
 									if (position.x >= b.min.x && position.x <= b.max.x) {
-										if((temp.type>= BlockTypes.kBlockTypeDo && temp.type <=BlockTypes.kBlockTypeXanh)||
-									(temp.type>= BlockTypes.kBlockTypeSuDo && temp.type <=BlockTypes.kBlockTypeSuXanh)||
-									(temp.type>= BlockTypes.kBlockTypeDo1 && temp.type <=BlockTypes.kBlockTypeXanh1)
+										if((temp.type>= BlockTypes.kBlockTypeColorCam && temp.type <=BlockTypes.kBlockTypeColorXDuong)||
+									(temp.type>= BlockTypes.kBlockTypeKhoaCam && temp.type <=BlockTypes.kBlockTypeKhoaXDuong)||
+									(temp.type>= BlockTypes.kBlockTypeBangCam && temp.type <=BlockTypes.kBlockTypeBangXDuong)
 									|| temp.type == BlockTypes.kBlockTypeDaXam
 									|| temp.type ==BlockTypes.kBlockTypeFrozen)
 										{
@@ -1355,8 +1355,8 @@ public class GameManager : MonoBehaviour {
 										// that is normal or glowing. One tap destroys only the
 										// tapped block and uses one move. The rest of the group
 										// appears to be handled by the blocks' own state change.
-										if(controller.type >= BlockTypes.kBlockTypeDo 
-											&& controller.type <= BlockTypes.kBlockTypeXanh)
+										if(controller.type >= BlockTypes.kBlockTypeColorCam 
+											&& controller.type <= BlockTypes.kBlockTypeColorXDuong)
 										{
 											// The counter is reset before each tapped block is
 											// checked, so AddBonus always sees this tap's count of
@@ -1373,7 +1373,7 @@ public class GameManager : MonoBehaviour {
 													if (other.type == controller.type)
 													{
 														// Check destroy more better.
-														if( (other.type<= BlockTypes.kBlockTypeXanh && other.type >= BlockTypes.kBlockTypeDo)
+														if( (other.type<= BlockTypes.kBlockTypeColorXDuong && other.type >= BlockTypes.kBlockTypeColorCam)
 															||  (other.type ==BlockTypes.kBlockTypeDaXam))
 														{
 															// Number block is one cell is three.
@@ -1480,12 +1480,12 @@ public class GameManager : MonoBehaviour {
 						// Item1: single distruction
 
 							// Check condition touch to beat item 1
-							if(isTouch && ((blockBeHitted.type>=BlockTypes.kBlockTypeDo && blockBeHitted.type<=BlockTypes.kBlockTypeXanh) 
-									|| (blockBeHitted.type>=BlockTypes.kBlockTypeDo1 && blockBeHitted.type<=BlockTypes.kBlockTypeXanh1) || blockBeHitted.type == BlockTypes.kBlockTypeDaXam || blockBeHitted.type==BlockTypes.kBlockTypeFrozen))
+							if(isTouch && ((blockBeHitted.type>=BlockTypes.kBlockTypeColorCam && blockBeHitted.type<=BlockTypes.kBlockTypeColorXDuong) 
+									|| (blockBeHitted.type>=BlockTypes.kBlockTypeBangCam && blockBeHitted.type<=BlockTypes.kBlockTypeBangXDuong) || blockBeHitted.type == BlockTypes.kBlockTypeDaXam || blockBeHitted.type==BlockTypes.kBlockTypeFrozen))
 							{
 									item1.transform.position=new Vector3(position.x+blockBeHitted.rTransform.GetComponent<Renderer>().bounds.size.x*1.8f,position.y,1);
 									item1.GetComponent<ItemRenderer>().VisibleItem();
-							}else if(isTouch && blockBeHitted.type>=BlockTypes.kBlockTypeSuDo && blockBeHitted.type<=BlockTypes.kBlockTypeSuXanh)
+							}else if(isTouch && blockBeHitted.type>=BlockTypes.kBlockTypeKhoaCam && blockBeHitted.type<=BlockTypes.kBlockTypeKhoaXDuong)
 							{
 								item1.transform.position=new Vector3(position.x+blockBeHitted.rTransform.GetComponent<Renderer>().bounds.size.x*1.0f,position.y,1);
 								item1.GetComponent<ItemRenderer>().VisibleItem();
@@ -1515,9 +1515,9 @@ public class GameManager : MonoBehaviour {
 								Bounds bTemp = temp.rTransform.GetComponent<Renderer> ().bounds;
 								if (position.y >= bTemp.min.y && position.y <= bTemp.max.y)
 								{
-									if((temp.type>= BlockTypes.kBlockTypeDo && temp.type <=BlockTypes.kBlockTypeXanh)||
-									(temp.type>= BlockTypes.kBlockTypeSuDo && temp.type <=BlockTypes.kBlockTypeSuXanh)||
-									(temp.type>= BlockTypes.kBlockTypeDo1 && temp.type <=BlockTypes.kBlockTypeXanh1)
+									if((temp.type>= BlockTypes.kBlockTypeColorCam && temp.type <=BlockTypes.kBlockTypeColorXDuong)||
+									(temp.type>= BlockTypes.kBlockTypeKhoaCam && temp.type <=BlockTypes.kBlockTypeKhoaXDuong)||
+									(temp.type>= BlockTypes.kBlockTypeBangCam && temp.type <=BlockTypes.kBlockTypeBangXDuong)
 									|| temp.type ==BlockTypes.kBlockTypeDaXam
 									|| temp.type ==BlockTypes.kBlockTypeFrozen)
 									{
@@ -1545,7 +1545,7 @@ public class GameManager : MonoBehaviour {
 							
 							Debug.Log ("--- HIT CORRECT ITEM 3 ---");
 							BlockTypes type1 =blockBeHitted.type;
-							if(type1>= BlockTypes.kBlockTypeDo && type1<=BlockTypes.kBlockTypeXanh 
+							if(type1>= BlockTypes.kBlockTypeColorCam && type1<=BlockTypes.kBlockTypeColorXDuong 
 								&& blockBeHitted.state!=BlockState.kStateLoading)
 							
 							{
@@ -1585,9 +1585,9 @@ public class GameManager : MonoBehaviour {
 								if (tempRow >= row - 1 && tempRow <= row + 1 && 
 									tempCol >= col - 1 && tempCol <= col + 1)
 								{
-									if((temp.type>= BlockTypes.kBlockTypeDo && temp.type <=BlockTypes.kBlockTypeXanh)||
-									(temp.type>= BlockTypes.kBlockTypeSuDo && temp.type <=BlockTypes.kBlockTypeSuXanh)||
-									(temp.type>= BlockTypes.kBlockTypeDo1 && temp.type <=BlockTypes.kBlockTypeXanh1)
+									if((temp.type>= BlockTypes.kBlockTypeColorCam && temp.type <=BlockTypes.kBlockTypeColorXDuong)||
+									(temp.type>= BlockTypes.kBlockTypeKhoaCam && temp.type <=BlockTypes.kBlockTypeKhoaXDuong)||
+									(temp.type>= BlockTypes.kBlockTypeBangCam && temp.type <=BlockTypes.kBlockTypeBangXDuong)
 									|| temp.type ==BlockTypes.kBlockTypeDaXam
 									|| temp.type ==BlockTypes.kBlockTypeFrozen)
 									{
@@ -1631,9 +1631,9 @@ public class GameManager : MonoBehaviour {
 								if (position.x >= b.min.x && position.x <= b.max.x) {
 									if(temp.row<maxRow)
 									{
-										if((temp.type>= BlockTypes.kBlockTypeDo && temp.type <=BlockTypes.kBlockTypeXanh)||
-										(temp.type>= BlockTypes.kBlockTypeSuDo && temp.type <=BlockTypes.kBlockTypeSuXanh)||
-										(temp.type>= BlockTypes.kBlockTypeDo1 && temp.type <=BlockTypes.kBlockTypeXanh1)
+										if((temp.type>= BlockTypes.kBlockTypeColorCam && temp.type <=BlockTypes.kBlockTypeColorXDuong)||
+										(temp.type>= BlockTypes.kBlockTypeKhoaCam && temp.type <=BlockTypes.kBlockTypeKhoaXDuong)||
+										(temp.type>= BlockTypes.kBlockTypeBangCam && temp.type <=BlockTypes.kBlockTypeBangXDuong)
 										|| temp.type ==BlockTypes.kBlockTypeDaXam
 										|| temp.type ==BlockTypes.kBlockTypeFrozen)
 										{
