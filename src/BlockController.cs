@@ -158,9 +158,9 @@ public class BlockController : MonoBehaviour
 
         for (int i = 0; i < lsChild.Count; i++)
         {
-            if (lsChild[i].gameObject.name == name)
+            if (lsChild[i].name == name)
             {
-                result = lsChild[i].gameObject;
+                result = lsChild[i];
 
                 break;
             }
@@ -235,30 +235,30 @@ public class BlockController : MonoBehaviour
             {
                 if (isMoving)
                 {
-                    Vector3 curPositon = transform.position;
-                    float localDistanceY;
+                    Vector3 curPosition = transform.position;
+                    float targetRowY;
 
                     if (playMode == PlayMode.kPlayTimeWaterMode)
                     {
                         // In time-water mode row 0 is at firstBlock and rows go upward (+height).
                         // In the other modes rows go downward. Example: firstBlock y = 300,
                         // nextRow 2 gives 460 upward or 140 downward.
-                        localDistanceY = firstBlock.transform.localPosition.y + height * nextRow;
+                        targetRowY = firstBlock.transform.localPosition.y + height * nextRow;
                     }
                     else
                     {
-                        localDistanceY = firstBlock.transform.localPosition.y - height * nextRow;
+                        targetRowY = firstBlock.transform.localPosition.y - height * nextRow;
                     }
 
                     // The block always heads for the bottom edge. It stops earlier through the
                     // distance test against its target row, not by reaching this point.
                     Vector3 targetPosition = new Vector3(transform.position.x, minY + height * 0.5f, transform.position.z);
 
-                    if (gameManager.playMode != PlayMode.kPlayWaterMode && Vector3.Distance(curPositon, targetPosition) > 1)
+                    if (gameManager.playMode != PlayMode.kPlayWaterMode && Vector3.Distance(curPosition, targetPosition) > 1)
                     {
                         // Stops within 9 units (3 x minRange) of the target row, then UpdateBlock
                         // snaps it to the exact row height.
-                        if (Mathf.Abs(transform.localPosition.y - localDistanceY) <= minRange * 3)
+                        if (Mathf.Abs(transform.localPosition.y - targetRowY) <= minRange * 3)
                         {
                             isMoving = false;
                             isUpdate = false;
@@ -311,7 +311,7 @@ public class BlockController : MonoBehaviour
         }
         else
         {
-            if (row == 8)
+            if (row == Constants.kMaxRowIndexOtherMode)
             {
                 if (!isGround && !isMoving && !isUpdate)
                 {
@@ -379,7 +379,6 @@ public class BlockController : MonoBehaviour
     /// </summary>
     public void CheckWinSauHai()
     {
-        BlockController block = GetComponent<BlockController>();
         // Neighbour links must be fresh before the empty-side tests below.
         UpdateBlock();
 
@@ -500,14 +499,13 @@ public class BlockController : MonoBehaviour
             return;
         }
 
-        // Shadows the field tempBlock. Here it is only firstBlock's position.
-        Vector3 tempBlock = firstBlock.transform.localPosition;
-        Vector3 block = transform.localPosition;
+        Vector3 firstPos = firstBlock.transform.localPosition;
+        Vector3 pos = transform.localPosition;
 
-		float maxYBlock = tempBlock.y + height * 0.5f;
-		float minYBlock = tempBlock.y - height * 0.5f;
-		float maxXblock = tempBlock.x + width * 0.5f;
-		float minXBlock = tempBlock.x - width * 0.5f;
+		float maxYBlock = firstPos.y + height * 0.5f;
+		float minYBlock = firstPos.y - height * 0.5f;
+		float maxXBlock = firstPos.x + width * 0.5f;
+		float minXBlock = firstPos.x - width * 0.5f;
 
         if (playMode == PlayMode.kPlayTimeWaterMode)
         {
@@ -518,17 +516,17 @@ public class BlockController : MonoBehaviour
             {
                 float max = maxYBlock + height * i;
                 float min = minYBlock + height * i;
-                float maxX = maxXblock - width * i;
+                float maxX = maxXBlock - width * i;
                 float minX = minXBlock - width * i;
 
-                if (block.x >= minX && block.x <= maxX)
+                if (pos.x >= minX && pos.x <= maxX)
                 {
                     column = (9 - 1) - i;
                 }
 
                 // When the position is outside every band, row and column keep their previous
                 // values.
-                if (block.y >= min && block.y <= max)
+                if (pos.y >= min && pos.y <= max)
                 {
                     row = i;					
                 }
@@ -545,15 +543,15 @@ public class BlockController : MonoBehaviour
             {
                 float max = maxYBlock - height * i;
                 float min = minYBlock - height * i;
-                float maxX = maxXblock - width * i;
+                float maxX = maxXBlock - width * i;
                 float minX = minXBlock - width * i;
 
-                if (block.x >= minX && block.x <= maxX)
+                if (pos.x >= minX && pos.x <= maxX)
                 {
                     column = i;
                 }
 
-                if (block.y >= min && block.y <= max)
+                if (pos.y >= min && pos.y <= max)
                 {
                     row = i;
                 }
@@ -634,7 +632,7 @@ public class BlockController : MonoBehaviour
                 continue;
             }
             // In time-water mode, rows 5 and up are never linked as neighbours.
-            if (playMode == PlayMode.kPlayTimeWaterMode && controller.row >= 5)
+            if (playMode == PlayMode.kPlayTimeWaterMode && controller.row > Constants.kMaxRowIndexWaterMode)
             {
                 continue;
             }
@@ -696,18 +694,18 @@ public class BlockController : MonoBehaviour
         // throws.
         gameManager.UpdateListColumnCount();
 
-        int maxVal = gameManager.lsColumnCount[0];
         int minVal = gameManager.lsColumnCount[0];
+        int maxVal = gameManager.lsColumnCount[0];
         int maxColumn = 0;
         int minColumn = 0;
 
-        // Despite the names, maxVal ends up as the smallest count and minColumn as its column; the
+        // minVal ends up as the smallest count and minColumn as its column; the
         // first such column wins on ties.
         for (int i = 0; i < gameManager.lsColumnCount.Count; i++)
         {
-            if (gameManager.lsColumnCount[i] < maxVal)
+            if (gameManager.lsColumnCount[i] < minVal)
             {
-                maxVal = gameManager.lsColumnCount[i];
+                minVal = gameManager.lsColumnCount[i];
                 minColumn = i;
             }
         }
@@ -715,16 +713,16 @@ public class BlockController : MonoBehaviour
         // Finds the largest count. On a tie, the column closer to minColumn wins.
         for (int i = 0; i < gameManager.lsColumnCount.Count; i++)
         {
-            if (gameManager.lsColumnCount[i] > minVal)
+            if (gameManager.lsColumnCount[i] > maxVal)
             {
-                minVal = gameManager.lsColumnCount[i];
+                maxVal = gameManager.lsColumnCount[i];
                 maxColumn = i;
             }
-            else if (gameManager.lsColumnCount[i] == minVal)
+            else if (gameManager.lsColumnCount[i] == maxVal)
             {
                 if (Mathf.Abs(i - minColumn) < Mathf.Abs(maxColumn - minColumn))
                 {
-                    minVal = gameManager.lsColumnCount[i];
+                    maxVal = gameManager.lsColumnCount[i];
                     maxColumn = i;
                 }
             }
@@ -823,7 +821,6 @@ public class BlockController : MonoBehaviour
             return;
         }
 
-        BlockState oldState = state;
         // The new state is stored before neighbours are visited, so they see this block as already
         // changed.
         state = newState;
@@ -868,7 +865,7 @@ public class BlockController : MonoBehaviour
 
                     if (controller != null)
                     {
-                        if (playMode == PlayMode.kPlayTimeWaterMode && controller.row >= 5)
+                        if (playMode == PlayMode.kPlayTimeWaterMode && controller.row > Constants.kMaxRowIndexWaterMode)
                         {
                             continue;
                         }
@@ -1076,15 +1073,15 @@ public class BlockController : MonoBehaviour
         {
             for (int i = 0; i < lsTop.Count; i++)
             {
-                BlockController tempBlock = lsTop[i];
+                BlockController blockAbove = lsTop[i];
 
-                tempBlock.nextRow--;
-                tempBlock.isMoving = true;
-                tempBlock.isUpdate = true;
+                blockAbove.nextRow--;
+                blockAbove.isMoving = true;
+                blockAbove.isUpdate = true;
 
-                if (tempBlock.nextRow <= 0)
+                if (blockAbove.nextRow <= 0)
                 {
-                    tempBlock.nextRow = 0;
+                    blockAbove.nextRow = 0;
                 }
             }
         }
@@ -1092,11 +1089,11 @@ public class BlockController : MonoBehaviour
         {
             for (int i = 0; i < lsTop.Count; i++)
             {
-                BlockController tempBlock = lsTop[i];
+                BlockController blockAbove = lsTop[i];
 
-                tempBlock.nextRow++;
-                tempBlock.isMoving = true;
-                tempBlock.isUpdate = true;
+                blockAbove.nextRow++;
+                blockAbove.isMoving = true;
+                blockAbove.isUpdate = true;
             }
         }
     }
@@ -1105,34 +1102,34 @@ public class BlockController : MonoBehaviour
     void PickBlockColorByItem3()
     {
         BlockRender blockRender = (BlockRender)rTransform.GetComponent(typeof(BlockRender));
-        BlockTypes type = blockRender.type;
+        BlockTypes pickedType = blockRender.type;
         string strBlock = null;
 
-        if (type == BlockTypes.kBlockTypeColorCam)
+        if (pickedType == BlockTypes.kBlockTypeColorCam)
         {
             strBlock = "BlockCam";
         }
-        else if (type == BlockTypes.kBlockTypeColorXanhLa)
+        else if (pickedType == BlockTypes.kBlockTypeColorXanhLa)
         {
             strBlock = "BlockXanhLa";
         }
-        else if (type == BlockTypes.kBlockTypeColorHong)
+        else if (pickedType == BlockTypes.kBlockTypeColorHong)
         {
             strBlock = "BlockHong";
         }
-        else if (type == BlockTypes.kBlockTypeColorDo)
+        else if (pickedType == BlockTypes.kBlockTypeColorDo)
         {
             strBlock = "BlockDo";
         }
-        else if (type == BlockTypes.kBlockTypeColorVang)
+        else if (pickedType == BlockTypes.kBlockTypeColorVang)
         {
             strBlock = "BlockVang";
         }
-        else if (type == BlockTypes.kBlockTypeColorTim)
+        else if (pickedType == BlockTypes.kBlockTypeColorTim)
         {
             strBlock = "BlockTim";
         }
-        else if (type == BlockTypes.kBlockTypeColorXDuong)
+        else if (pickedType == BlockTypes.kBlockTypeColorXDuong)
         {
             strBlock = "BlockXDuong";
         }
@@ -1144,8 +1141,7 @@ public class BlockController : MonoBehaviour
 
         Debug.Log(strBlock);
 
-        string tempPath = "Prefabs/Block/";
-        string blockPrefabPath = tempPath + strBlock;
+        string blockPrefabPath = "Prefabs/Block/" + strBlock;
         GameObject newBlock = (GameObject)Instantiate(Resources.Load(blockPrefabPath), transform.position, Quaternion.identity);
 
         newBlock.transform.parent = transform.parent;
@@ -1154,8 +1150,7 @@ public class BlockController : MonoBehaviour
 
         BlockController controller = (BlockController)newBlock.transform.GetComponent(typeof(BlockController));
 
-        // Uses the renderer's type (the local variable), not this block's field.
-        controller.type = type;
+        controller.type = pickedType;
         controller.row = row;
         controller.column = column;
         controller.nextRow = row;
@@ -1227,8 +1222,7 @@ public class BlockController : MonoBehaviour
         {
             if (lsNearblock[i] != null)
             {
-                BlockController controller = lsNearblock[i];
-                controller.UpdateBlock();
+                lsNearblock[i].UpdateBlock();
             }
         }
     }

@@ -86,7 +86,7 @@ public class BlockRender : MonoBehaviour {
 	}
 	
 	public void SwitchStateBang() {
-		Animator anim = (Animator) GetComponent<Animator>();
+		Animator anim = GetComponent<Animator>();
 		anim.SetInteger("State", 2);
 	}
 	
