@@ -48,67 +48,67 @@ public class CloudController : MonoBehaviour {
 	/// </summary>
 	public void RemoveCloud() {
 		int newLevel = PlayerPrefs.GetInt("NEWLEVEL");
-		int isFDone = PlayerPrefs.GetInt("unlock");
+		int unlock = PlayerPrefs.GetInt("unlock");
 		int numberCloud = -1;
 		
 		if(newLevel >= 50) {
 			// With the unlock flag non-zero one fewer cloud is hidden, leaving the newest one for
 			// RunAnimationCloudOff to play.
-			if(isFDone == 0) {
+			if(unlock == 0) {
 				numberCloud = 9;
 			} else {
 				numberCloud = 8;
 			}
 		} else if(newLevel >= 46) {
-			if(isFDone == 0) {
+			if(unlock == 0) {
 				numberCloud = 8;
 			} else {
 				numberCloud = 7;
 			}
 		} else if(newLevel >= 41) {
-			if(isFDone == 0) {
+			if(unlock == 0) {
 				numberCloud = 7;
 			} else {
 				numberCloud = 6;
 			}
 		} else if(newLevel >= 36) {
-			if(isFDone == 0) {
+			if(unlock == 0) {
 				numberCloud = 6;
 			} else {
 				numberCloud = 5;
 			}
 		} else if(newLevel >= 31) {
-			if(isFDone == 0) {
+			if(unlock == 0) {
 				numberCloud = 5;
 			} else {
 				numberCloud = 4;
 			}
 		} else if(newLevel >= 26) {
-			if(isFDone == 0) {
+			if(unlock == 0) {
 				numberCloud = 4;
 			} else {
 				numberCloud = 3;
 			}
 		} else if(newLevel >= 21) {
-			if(isFDone == 0) {
+			if(unlock == 0) {
 				numberCloud = 3;
 			} else {
 				numberCloud = 2;
 			}
 		} else if(newLevel >= 16) {
-			if(isFDone == 0) {
+			if(unlock == 0) {
 				numberCloud = 2;
 			} else {
 				numberCloud = 1;
 			}
 		} else if(newLevel >= 11) {
-			if(isFDone == 0) {
+			if(unlock == 0) {
 				numberCloud = 1;
 			} else {
 				numberCloud = 0;
 			}
 		} else if(newLevel >= 6) {
-			if(isFDone == 0) {
+			if(unlock == 0) {
 				numberCloud = 0;
 			}
 		}

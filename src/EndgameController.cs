@@ -72,7 +72,7 @@ public class EndgameController : MonoBehaviour
             }
 
 
-            int starStone = creator.starRequire;
+            int starRequire = creator.starRequire;
             int newLevel = PlayerPrefs.GetInt("NEWLEVEL");
             int sum = 0;
 
@@ -90,7 +90,7 @@ public class EndgameController : MonoBehaviour
                     sum += PlayerPrefs.GetInt("LEVEL" + i + "_STAR");
                 }
 
-                if (sum >= starStone)
+                if (sum >= starRequire)
                 {
                     PlayerPrefs.SetInt("NEWLEVEL", currentLevel + 1);
                     CheckLevelLocked(currentLevel + 1);
@@ -105,7 +105,7 @@ public class EndgameController : MonoBehaviour
                 }
                 // On a replay, the next level opens only if this level is the newest one and the
                 // star total now reaches the requirement.
-                if (newLevel == levelCompleted && sum >= starStone)
+                if (newLevel == levelCompleted && sum >= starRequire)
                 {
                     PlayerPrefs.SetInt("NEWLEVEL", newLevel + 1);
                     CheckLevelLocked(newLevel + 1);
@@ -156,8 +156,7 @@ public class EndgameController : MonoBehaviour
         var db = GameObject.FindGameObjectWithTag("DBManager").GetComponent<SimpleSQL.SimpleSQLManager>();
         if (db != null)
             db.Close();
-        var levelPlay = Application.loadedLevelName;
-        Application.LoadLevel(levelPlay);
+        Application.LoadLevel(Application.loadedLevelName);
     }
 
     public void PressedHome()

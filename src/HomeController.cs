@@ -23,8 +23,6 @@ public class HomeController : MonoBehaviour {
 		this.languageState = PlayerPrefs.GetInt("LANGUAGE");
 		SetupDialog();
 		
-		int lvComplete = PlayerPrefs.GetInt("LEVELCOMPLETED");
-		int newLv = PlayerPrefs.GetInt("NEWLEVEL");
 		// Assigns rather than adds, so only this screen's handler receives offer-wall rewards.
 		AppWallManager.OnReward = new AppWallManager.OnRewardEventHandler(OnReward);
 	}

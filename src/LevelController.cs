@@ -225,10 +225,9 @@ public class LevelController : MonoBehaviour {
 		PlayerPrefs.SetInt("unlock",0);
 		
 		// Scroll position is saved so the map reopens where the player left it.
-		UIScrollView obj = FindObjectOfType<UIScrollView>();
-		GameObject g = obj.gameObject;
-		PlayerPrefs.SetFloat("ScroolX",g.transform.position.x);
-		PlayerPrefs.SetFloat("ScroolY",g.transform.position.y);
+		UIScrollView scrollView = FindObjectOfType<UIScrollView>();
+		PlayerPrefs.SetFloat("ScroolX",scrollView.transform.position.x);
+		PlayerPrefs.SetFloat("ScroolY",scrollView.transform.position.y);
 		
 		StartCoroutine(LoadSceneWithDelayTime(sceneName));
 	}

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class MapCreator : MonoBehaviour {
 
@@ -142,8 +141,8 @@ public class MapCreator : MonoBehaviour {
 	void CreateBlock(BlockTypes type, Vector3 position) 
 	{
 		string blockName = null; 
-		string actAddName = null;
-		int tempInt = 0;
+		string coveredBlockName = null;
+		int coveredColor = 0;
 		
 		if (type == BlockTypes.kBlockTypeColorCam)
 			blockName = "BlockCam";
@@ -163,40 +162,40 @@ public class MapCreator : MonoBehaviour {
 			blockName = "BlockKhoa";
 			// Locked codes sit 10 above the plain colour they hold, so subtracting 10 gives that
 			// colour's enum value.
-			tempInt = (int)type-10;
-			if(tempInt == (int)BlockTypes.kBlockTypeColorCam)
-				actAddName = "BlockCam";
-			else if(tempInt == (int)BlockTypes.kBlockTypeColorXanhLa)
-				actAddName = "BlockXanhLa";
-			else if(tempInt == (int)BlockTypes.kBlockTypeColorHong)
-				actAddName = "BlockHong";
-			else if(tempInt == (int)BlockTypes.kBlockTypeColorDo)
-				actAddName = "BlockDo";
-			else if(tempInt == (int)BlockTypes.kBlockTypeColorVang)
-				actAddName = "BlockVang";
-			else if(tempInt == (int)BlockTypes.kBlockTypeColorTim)
-				actAddName = "BlockTim";
-			else if(tempInt == (int)BlockTypes.kBlockTypeColorXDuong)
-				actAddName = "BlockXDuong";
+			coveredColor = (int)type-10;
+			if(coveredColor == (int)BlockTypes.kBlockTypeColorCam)
+				coveredBlockName = "BlockCam";
+			else if(coveredColor == (int)BlockTypes.kBlockTypeColorXanhLa)
+				coveredBlockName = "BlockXanhLa";
+			else if(coveredColor == (int)BlockTypes.kBlockTypeColorHong)
+				coveredBlockName = "BlockHong";
+			else if(coveredColor == (int)BlockTypes.kBlockTypeColorDo)
+				coveredBlockName = "BlockDo";
+			else if(coveredColor == (int)BlockTypes.kBlockTypeColorVang)
+				coveredBlockName = "BlockVang";
+			else if(coveredColor == (int)BlockTypes.kBlockTypeColorTim)
+				coveredBlockName = "BlockTim";
+			else if(coveredColor == (int)BlockTypes.kBlockTypeColorXDuong)
+				coveredBlockName = "BlockXDuong";
 		}
 		else if ((BlockTypes.kBlockTypeBangCam <= type)&&(type <= BlockTypes.kBlockTypeBangXDuong)) {
 			blockName = "Bang";
 			// Ice codes sit 110 above their colour, the same scheme as the locked offset of 10.
-			tempInt = (int)type-110;
-			if(tempInt == (int)BlockTypes.kBlockTypeColorCam)
-				actAddName = "BlockCam";
-			else if(tempInt == (int)BlockTypes.kBlockTypeColorXanhLa)
-				actAddName = "BlockXanhLa";
-			else if(tempInt == (int)BlockTypes.kBlockTypeColorHong)
-				actAddName = "BlockHong";
-			else if(tempInt == (int)BlockTypes.kBlockTypeColorDo)
-				actAddName = "BlockDo";
-			else if(tempInt == (int)BlockTypes.kBlockTypeColorVang)
-				actAddName = "BlockVang";
-			else if(tempInt == (int)BlockTypes.kBlockTypeColorTim)
-				actAddName = "BlockTim";
-			else if(tempInt == (int)BlockTypes.kBlockTypeColorXDuong)
-				actAddName = "BlockXDuong";
+			coveredColor = (int)type-110;
+			if(coveredColor == (int)BlockTypes.kBlockTypeColorCam)
+				coveredBlockName = "BlockCam";
+			else if(coveredColor == (int)BlockTypes.kBlockTypeColorXanhLa)
+				coveredBlockName = "BlockXanhLa";
+			else if(coveredColor == (int)BlockTypes.kBlockTypeColorHong)
+				coveredBlockName = "BlockHong";
+			else if(coveredColor == (int)BlockTypes.kBlockTypeColorDo)
+				coveredBlockName = "BlockDo";
+			else if(coveredColor == (int)BlockTypes.kBlockTypeColorVang)
+				coveredBlockName = "BlockVang";
+			else if(coveredColor == (int)BlockTypes.kBlockTypeColorTim)
+				coveredBlockName = "BlockTim";
+			else if(coveredColor == (int)BlockTypes.kBlockTypeColorXDuong)
+				coveredBlockName = "BlockXDuong";
 		}
 		else if (type == BlockTypes.kBlockTypeFrozen) { //time water
 			blockName = "BangDac";
@@ -274,14 +273,14 @@ public class MapCreator : MonoBehaviour {
 		if (((BlockTypes.kBlockTypeKhoaCam <= type)&&(type <= BlockTypes.kBlockTypeKhoaXDuong)) ||
 		    ((BlockTypes.kBlockTypeBangCam <= type)&&(type <= BlockTypes.kBlockTypeBangXDuong)))
 		{
-			string addFolderName = folder+actAddName;
+			string addFolderName = folder+coveredBlockName;
 			GameObject blocktemp = (GameObject)Instantiate(Resources.Load(addFolderName), position, Quaternion.identity);
 			blocktemp.transform.parent = pBlock.transform;
 			blocktemp.transform.localPosition = position;
 			blocktemp.transform.localScale = new Vector3(scaleX,scaleY,1);
 			
 			BlockController addController = (BlockController)blocktemp.transform.GetComponent(typeof(BlockController));
-			addController.type = (BlockTypes)tempInt;
+			addController.type = (BlockTypes)coveredColor;
 			
 			addController.row = lsBlock.Count/9;
 			if (playMode != PlayMode.kPlayTimeWaterMode)
@@ -296,7 +295,7 @@ public class MapCreator : MonoBehaviour {
 			
 			bController.tempBlock = addController;
 
-			blocktemp.gameObject.SetActive(false);
+			blocktemp.SetActive(false);
 			
 		}
 		
@@ -306,12 +305,11 @@ public class MapCreator : MonoBehaviour {
 		lsBlock.Add(bController);
 
 
-		// An enum value of 0 gets a fixed renderer scale of 80, which replaces the screen scaling
-		// on the renderer.
-		if (((int)type == 0))
+		// A gift gets a fixed renderer scale of 80, which replaces the screen scaling on the
+		// renderer.
+		if (type == BlockTypes.kBlockTypeGift)
 		{
-			Vector3 temsc = bController.rTransform.localScale;
-			bController.rTransform.localScale = new Vector3(80,80,temsc.z);
+			bController.rTransform.localScale = new Vector3(80,80,bController.rTransform.localScale.z);
 		}
 		
 		// Outside time water, blocks past the visible count start loading and inactive. Visible
@@ -425,13 +423,13 @@ public class MapCreator : MonoBehaviour {
 					CreateBlock(type,firstBlock.transform.localPosition);
 				}
 				else {
-					int numObjectPerRow = lsBlock.Count/9;//khoi tao tung nha
+					int completedRows = lsBlock.Count/9;//khoi tao tung nha
 					BlockController prevBlock = null;
 					// At the start of a row, the new block goes one block height above the first
 					// block of the previous row. Otherwise it goes one width right of the last
 					// block placed.
 					if (lsBlock.Count % 9 == 0) {
-						prevBlock = lsBlock[(numObjectPerRow-1)*9];//la con cuoi cung
+						prevBlock = lsBlock[(completedRows-1)*9];//la con cuoi cung
 						CreateBlock(type,new Vector3(prevBlock.transform.localPosition.x,prevBlock.top+prevBlock.height*0.5f,0));
 					}
 					else {
@@ -560,12 +558,12 @@ public class MapCreator : MonoBehaviour {
 				CreateBlock(type,firstBlock.transform.localPosition);
 			}
 			else {
-				int numObjectPerRow = lsBlock.Count/9;//khoi tao tung nha
+				int completedRows = lsBlock.Count/9;//khoi tao tung nha
 				BlockController prevBlock = null;
 				if (lsBlock.Count % 9 == 0) {
 					// (count/9 - 1)*9 is the first block of the row just finished: with 18 blocks
 					// that is index 9.
-					prevBlock = lsBlock[(numObjectPerRow-1)*9];//la con cuoi cung
+					prevBlock = lsBlock[(completedRows-1)*9];//la con cuoi cung
 					CreateBlock(type,new Vector3(prevBlock.transform.localPosition.x,prevBlock.bot-prevBlock.height*0.5f,0));//duoi
 				}
 				else {
