@@ -310,40 +310,40 @@ public class GameManager : MonoBehaviour {
 
 		
 		
-		UIButton createSprite1 = imgItem1.transform.parent.GetComponent<UIButton>();
-		UIButton createSprite2 = imgItem2.transform.parent.GetComponent<UIButton>();
-		UIButton createSprite3 = imgItem3.transform.parent.GetComponent<UIButton>();
-		UIButton createSprite4 = imgItem4.transform.parent.GetComponent<UIButton>();
-		UIButton createSprite5 = imgItem5.transform.parent.GetComponent<UIButton>();
+		UIButton btnItem1 = imgItem1.transform.parent.GetComponent<UIButton>();
+		UIButton btnItem2 = imgItem2.transform.parent.GetComponent<UIButton>();
+		UIButton btnItem3 = imgItem3.transform.parent.GetComponent<UIButton>();
+		UIButton btnItem4 = imgItem4.transform.parent.GetComponent<UIButton>();
+		UIButton btnItem5 = imgItem5.transform.parent.GetComponent<UIButton>();
 
 		
 		if(levelPlay<2)
 		{
-			createSprite2.isEnabled = false;
+			btnItem2.isEnabled = false;
 			lblItem2.gameObject.SetActive(false);	
 		}
 		
 		if(levelPlay<3)
 		{
-			createSprite4.isEnabled = false;
+			btnItem4.isEnabled = false;
 			lblItem4.gameObject.SetActive(false);
 		}
 
 		if(levelPlay<5)
 		{
-			createSprite1.isEnabled = false;
+			btnItem1.isEnabled = false;
 			 lblItem1.gameObject.SetActive(false);
 		}
 
 		if(levelPlay<6)
 		{
-			createSprite3.isEnabled = false;
+			btnItem3.isEnabled = false;
 			lblItem3.gameObject.SetActive(false);
 		}
 
 		if(levelPlay<7)
 		{
-			createSprite5.isEnabled = false;
+			btnItem5.isEnabled = false;
 			lblItem5.gameObject.SetActive(false);
 		}
 		// Must be load after generate blocks on map.
@@ -557,7 +557,7 @@ public class GameManager : MonoBehaviour {
 	public void PressedX()
 	{
 		
-		Animator animatorItem1 =(Animator) tutItem.GetComponent(typeof(Animator));
+		Animator animatorTutItem =(Animator) tutItem.GetComponent(typeof(Animator));
 		Animator animatorHand =(Animator)hand.GetComponent(typeof(Animator));
 		if(tutType==TutItemType.kTutTypeBua)
 		{
@@ -568,15 +568,15 @@ public class GameManager : MonoBehaviour {
 				hand.transform.position = posItem1.transform.position;
 				animatorHand.SetBool("isOff",false);
 			
-				animatorItem1.SetBool("isActive",true);
+				animatorTutItem.SetBool("isActive",true);
 			}else if(tutState==3){
 				
 				hand.SetActive(false);
 				pTutItem.SetActive(false);
 				gameState=GameState.kStatePlaying;
 				isSetting=false;
-				string tut = "TUT_" + levelPlay;
-				PlayerPrefs.SetInt(tut,1);
+				string tutKey = "TUT_" + levelPlay;
+				PlayerPrefs.SetInt(tutKey,1);
 			}else
 			{return ;}
 		}else if(tutType==TutItemType.kTutTypeXeng)
@@ -588,14 +588,14 @@ public class GameManager : MonoBehaviour {
 			hand.transform.position = posItem2.transform.position;
 				animatorHand.SetBool("isOff",false);
 			
-				animatorItem1.SetBool("isActive",true);
+				animatorTutItem.SetBool("isActive",true);
 			}else if(tutState==3){
 				hand.SetActive(false);
 				pTutItem.SetActive(false);
 				gameState=GameState.kStatePlaying;
 				isSetting=false;
-				string tut = "TUT_" + levelPlay;
-				PlayerPrefs.SetInt(tut,1);
+				string tutKey = "TUT_" + levelPlay;
+				PlayerPrefs.SetInt(tutKey,1);
 			}else
 			{return ;}
 		}else if(tutType==TutItemType.kTutTypeDoiMau)
@@ -607,14 +607,14 @@ public class GameManager : MonoBehaviour {
 			hand.transform.position = posItem3.transform.position;
 				animatorHand.SetBool("isOff",false);
 			
-				animatorItem1.SetBool("isActive",true);
+				animatorTutItem.SetBool("isActive",true);
 			}else if(tutState==3){
 				hand.SetActive(false);
 				pTutItem.SetActive(false);
 				gameState=GameState.kStatePlaying;
 				isSetting=false;
-				string tut = "TUT_" + levelPlay;
-				PlayerPrefs.SetInt(tut,1);
+				string tutKey = "TUT_" + levelPlay;
+				PlayerPrefs.SetInt(tutKey,1);
 			}else
 			{return ;}
 		}else if(tutType==TutItemType.kTutTypeDuc)
@@ -626,14 +626,14 @@ public class GameManager : MonoBehaviour {
 				hand.transform.position = posItem5.transform.position;
 				animatorHand.SetBool("isOff",false);
 			
-				animatorItem1.SetBool("isActive",true);
+				animatorTutItem.SetBool("isActive",true);
 			}else if(tutState==3){
 				hand.SetActive(false);
 				pTutItem.SetActive(false);
 				gameState=GameState.kStatePlaying;
 				isSetting=false;
-				string tut = "TUT_" + levelPlay;
-				PlayerPrefs.SetInt(tut,1);
+				string tutKey = "TUT_" + levelPlay;
+				PlayerPrefs.SetInt(tutKey,1);
 			}else
 			{return ;}
 		}else if(tutType==TutItemType.kTutTypeBom)
@@ -645,14 +645,14 @@ public class GameManager : MonoBehaviour {
 				hand.transform.position = posItem4.transform.position;
 				animatorHand.SetBool("isOff",false);
 			
-				animatorItem1.SetBool("isActive",true);
+				animatorTutItem.SetBool("isActive",true);
 			}else if(tutState==3){
 				hand.SetActive(false);
 				pTutItem.SetActive(false);
 				gameState=GameState.kStatePlaying;
 				isSetting=false;
-				string tut = "TUT_" + levelPlay;
-				PlayerPrefs.SetInt(tut,1);
+				string tutKey = "TUT_" + levelPlay;
+				PlayerPrefs.SetInt(tutKey,1);
 			}else
 			{return ;}
 		}
@@ -690,14 +690,14 @@ public class GameManager : MonoBehaviour {
 	private void ShowCombo(int combo)
 	{
 		Transform combox=lsCombo[0];
-		if(combo==5)
+		if(combo==Constants.kBlockToReachComboCool)
 		{
 			combox=lsCombo[0];
 			audioCool.Play();
-		}else if(combo==8){
+		}else if(combo==Constants.kBlockToReachComboGreat){
 			combox=lsCombo[1];
 			audioGreat.Play();
-		}else if(combo==12){
+		}else if(combo==Constants.kBlockToReachComboEx){
 			combox=lsCombo[2];
 			audioEx.Play();
 		}
@@ -721,22 +721,22 @@ public class GameManager : MonoBehaviour {
 		// The thresholds are tested from the highest down, so only one reward fires per call. From
 		// level 8 a burst of 15 or more gives the lighting skill instead of a combo popup, and
 		// only while the state is playing.
-		if(numberDestroy>=15 && levelPlay>=8)
+		if(numberDestroy>=Constants.kNumBlockForLighting && levelPlay>=8)
 		{
 			if(gameState==GameState.kStatePlaying)
 			{
 				AddSkillLighting();
 			}
-		}else if(numberDestroy>=12)
+		}else if(numberDestroy>=Constants.kBlockToReachComboEx)
 		{
-			ShowCombo(12);
+			ShowCombo(Constants.kBlockToReachComboEx);
 		}
-		else if(numberDestroy>=8)
+		else if(numberDestroy>=Constants.kBlockToReachComboGreat)
 		{
-			ShowCombo(8);
-		}else if(numberDestroy>=5)
+			ShowCombo(Constants.kBlockToReachComboGreat);
+		}else if(numberDestroy>=Constants.kBlockToReachComboCool)
 		{
-			ShowCombo(5);
+			ShowCombo(Constants.kBlockToReachComboCool);
 		}
 		
 		
@@ -947,8 +947,8 @@ public class GameManager : MonoBehaviour {
 						}
 						if (_isTouch) {
 							Debug.Log ("--- HIT CORRECT ITEM 3 ---");
-							BlockTypes type1 =blockBeHitted.type;
-							if(type1>= BlockTypes.kBlockTypeColorCam && type1<=BlockTypes.kBlockTypeColorXDuong 
+							BlockTypes hitType =blockBeHitted.type;
+							if(hitType>= BlockTypes.kBlockTypeColorCam && hitType<=BlockTypes.kBlockTypeColorXDuong 
 								&& blockBeHitted.state!=BlockState.kStateLoading)
 							
 							{
@@ -1092,7 +1092,6 @@ public class GameManager : MonoBehaviour {
 			if(Input.touchCount>0)
 			{
 	            RaycastHit hit;
-	            hit = new RaycastHit();
 				Ray ray = cam.ScreenPointToRay(Input.GetTouch(0).position);
 
             	// Touches that hit the UI layer are ignored for the lighting drag, so pressing HUD
@@ -1377,7 +1376,7 @@ public class GameManager : MonoBehaviour {
 															||  (other.type ==BlockTypes.kBlockTypeDaXam))
 														{
 															// Number block is one cell is three.
-															if ((int)other.state==0 || other.state== BlockState.kStatePhatSang)
+															if (other.state==BlockState.kStateNormal || other.state== BlockState.kStatePhatSang)
 															{
 																// Increase number destroy.
 
@@ -1487,7 +1486,7 @@ public class GameManager : MonoBehaviour {
 									item1.GetComponent<ItemRenderer>().VisibleItem();
 							}else if(isTouch && blockBeHitted.type>=BlockTypes.kBlockTypeKhoaCam && blockBeHitted.type<=BlockTypes.kBlockTypeKhoaXDuong)
 							{
-								item1.transform.position=new Vector3(position.x+blockBeHitted.rTransform.GetComponent<Renderer>().bounds.size.x*1.0f,position.y,1);
+								item1.transform.position=new Vector3(position.x+blockBeHitted.rTransform.GetComponent<Renderer>().bounds.size.x,position.y,1);
 								item1.GetComponent<ItemRenderer>().VisibleItem();
 							}else
 							{
@@ -1544,8 +1543,8 @@ public class GameManager : MonoBehaviour {
 						{
 							
 							Debug.Log ("--- HIT CORRECT ITEM 3 ---");
-							BlockTypes type1 =blockBeHitted.type;
-							if(type1>= BlockTypes.kBlockTypeColorCam && type1<=BlockTypes.kBlockTypeColorXDuong 
+							BlockTypes hitType =blockBeHitted.type;
+							if(hitType>= BlockTypes.kBlockTypeColorCam && hitType<=BlockTypes.kBlockTypeColorXDuong 
 								&& blockBeHitted.state!=BlockState.kStateLoading)
 							
 							{
@@ -1725,7 +1724,7 @@ public class GameManager : MonoBehaviour {
 				if(lsSauHai[i]==null)
 				{
 					lsSauHai.RemoveAt(i);	
-				}else if(lsSauHai[i] !=null && (int)lsSauHai[i].state==0)
+				}else if(lsSauHai[i] !=null && lsSauHai[i].state==BlockState.kStateNormal)
 				{
 					lsSauHai[i].CheckWinSauHai();
 				}
@@ -1808,7 +1807,6 @@ public class GameManager : MonoBehaviour {
 	private bool isColumnDaDen(int index)
 	{
 		bool result = false;
-		int rowIndex = 0;
 		for(int i=0;i<lsBlock.Count;i++)
 		{
 			if((lsBlock[i]!=null) && lsBlock[i].column == index 
@@ -1816,7 +1814,6 @@ public class GameManager : MonoBehaviour {
 				 lsBlock[i].row>=0 && lsBlock[i].row<=8)
 			{
 				result=true;
-				rowIndex=lsBlock[i].row;
 				break;
 			}
 		}
@@ -1835,21 +1832,21 @@ public class GameManager : MonoBehaviour {
 			return ;
 		}
 		UpdateListColumnCount();
-		int maxRow=0;
+		int targetTopRow=0;
 		// The sentinel 1000 is larger than any row, so the first real column always replaces it.
-		int minRow2=1000;
-		int minRow4=1000;
-		int maxSub=-1;
-		int maxSub2=-1;
-		int maxSub4=-1;
+		int tallestTopRow=1000;
+		int sourceTopRow=1000;
+		int sourceCol=-1;
+		int tallestCol=-1;
+		int targetCol=-1;
 		// Find row has block max
 		for(int i=0;i<9;i++)
 		{
 			BlockController topBlock = FindTopBlockInCol(i,true);
 			if(topBlock==null)
 			{
-				maxSub4=i;
-				maxRow=9;
+				targetCol=i;
+				targetTopRow=9;
 				continue;
 			}
 			if(topBlock.isMoving || topBlock.isRotate)
@@ -1863,24 +1860,24 @@ public class GameManager : MonoBehaviour {
 				
 				if(FindTopBlockInCol(i,true)!=null){
 							
-					if((int)FindTopBlockInCol(i,true).type!=0){
+					if(FindTopBlockInCol(i,true).type!=BlockTypes.kBlockTypeGift){
 						if(i==0)
 						{
-							maxSub4=i;
-							maxRow=FindTopBlockInCol(i,true).row;	
+							targetCol=i;
+							targetTopRow=FindTopBlockInCol(i,true).row;	
 						}else
 						{
-							if(topBlock.row>maxRow)
+							if(topBlock.row>targetTopRow)
 							{
-								maxSub4=i;
-								maxRow=FindTopBlockInCol(i,true).row;
+								targetCol=i;
+								targetTopRow=FindTopBlockInCol(i,true).row;
 							}	
 						}
 						
 					}
 				}else{
-				maxSub4=i;
-				maxRow=9;
+				targetCol=i;
+				targetTopRow=9;
 				}
 				
 			}
@@ -1899,15 +1896,15 @@ public class GameManager : MonoBehaviour {
 				}
 				if(i==0)
 				{
-					maxSub2=i;
-					minRow2=top.row;
+					tallestCol=i;
+					tallestTopRow=top.row;
 				}else
 				{
-					if(top.row<=minRow2)
+					if(top.row<=tallestTopRow)
 					{
 						
-						maxSub2=i;
-						minRow2=top.row;
+						tallestCol=i;
+						tallestTopRow=top.row;
 					}
 				}
 			}
@@ -1926,53 +1923,53 @@ public class GameManager : MonoBehaviour {
 				}
 				if(i==0)
 				{
-					maxSub=i;
-					minRow4=top.row;
+					sourceCol=i;
+					sourceTopRow=top.row;
 				}else
 				{
-					if(top.row<minRow4)
+					if(top.row<sourceTopRow)
 					{
-						maxSub=i;
-						minRow4=top.row;
-					}else if(top.row==minRow4 && Mathf.Abs(i-maxSub4)<Mathf.Abs(maxSub-maxSub4) )
+						sourceCol=i;
+						sourceTopRow=top.row;
+					}else if(top.row==sourceTopRow && Mathf.Abs(i-targetCol)<Mathf.Abs(sourceCol-targetCol) )
 					{
-						maxSub=i;
-						minRow4=top.row;
+						sourceCol=i;
+						sourceTopRow=top.row;
 					}
 				}
 				}
 			}
 
 		// Starting from the candidate column, this walks toward the chosen target column past
-		// empty or None tops. maxRow tracks the top of the column it stops at, with 9 meaning
+		// empty or gift tops. targetTopRow tracks the top of the column it stops at, with 9 meaning
 		// empty. The walk can move past columns 0..8 when the neighbours are empty.
-		if(maxSub!=-1 && (int)FindTopBlockInCol(maxSub,true).type!=0)
+		if(sourceCol!=-1 && FindTopBlockInCol(sourceCol,true).type!=BlockTypes.kBlockTypeGift)
 		{
 				// Check adjancent block move
-				if(maxSub<maxSub4)
+				if(sourceCol<targetCol)
 				{
-						while(FindTopBlockInCol(maxSub4,true)!=null && (int)FindTopBlockInCol(maxSub4,true).type==0)
+						while(FindTopBlockInCol(targetCol,true)!=null && FindTopBlockInCol(targetCol,true).type==BlockTypes.kBlockTypeGift)
 						{
-							maxSub4-=1;
-							if(FindTopBlockInCol(maxSub4,true)!=null){
+							targetCol-=1;
+							if(FindTopBlockInCol(targetCol,true)!=null){
 								
-								maxRow = FindTopBlockInCol(maxSub4,true).row;
+								targetTopRow = FindTopBlockInCol(targetCol,true).row;
 							}else{
 								
-								maxRow=9;
+								targetTopRow=9;
 							}
 							
 						}
 				}else
 				{
-						while(FindTopBlockInCol(maxSub4,true)!=null && (int)FindTopBlockInCol(maxSub4,true).type==0)
+						while(FindTopBlockInCol(targetCol,true)!=null && FindTopBlockInCol(targetCol,true).type==BlockTypes.kBlockTypeGift)
 						{
-							maxSub4+=1;
+							targetCol+=1;
 							
-							if(FindTopBlockInCol(maxSub4,true)!=null){
-								maxRow = FindTopBlockInCol(maxSub4,true).row;
+							if(FindTopBlockInCol(targetCol,true)!=null){
+								targetTopRow = FindTopBlockInCol(targetCol,true).row;
 							}else{
-								maxRow=9;
+								targetTopRow=9;
 							}
 							
 						}
@@ -1981,25 +1978,25 @@ public class GameManager : MonoBehaviour {
 				
 		}
 
-		if(maxSub4==maxSub) return ;
-		if(maxSub4==-1 || maxSub2 ==-1 || maxSub==-1)
+		if(targetCol==sourceCol) return ;
+		if(targetCol==-1 || tallestCol ==-1 || sourceCol==-1)
 		{
 			return;
 		}
 		// A block is only moved across when the lowest top outside the black columns is at least
 		// two rows below the lowest top among them. The loading state blocks input and other
 		// checks until FillBlock finishes.
-		if(minRow2-minRow4>=2 )
+		if(tallestTopRow-sourceTopRow>=2 )
 		{
 			gameState=GameState.kStateLoading;
 			timeIdle=0;
-			StartCoroutine(FillBlock(maxSub,maxSub4));
+			StartCoroutine(FillBlock(sourceCol,targetCol));
 		}
 	}
 	// Check condition moving all block
 	public void CheckMovingAllBlock()
 	{
-		bool isSameRow= true;
+		bool canRise= true;
 		for(int i=0;i<lsBlock.Count;i++)
 		{
 			BlockController blockController = lsBlock[i];
@@ -2010,20 +2007,20 @@ public class GameManager : MonoBehaviour {
 				// hidden rows by one.
 				if(blockController.row==0 || blockController.isMoving || blockController.isRotate )
 				{
-					isSameRow=false;
+					canRise=false;
 				}	
 			}
 			
 		}
 		int currentMove=creator.totalRow-creator.visibleRow;
-		if(isSameRow && currentMove>0)
+		if(canRise && currentMove>0)
 		{
 			gameState=GameState.kStateLoading;
-			int moveIden=0;
+			int rowShift=0;
 			if(currentMove>=1)
 			{
 				creator.totalRow-=1;
-				moveIden=1;
+				rowShift=1;
 			}
 			timeIdle=0;
 			// Anim move all block.
@@ -2033,13 +2030,9 @@ public class GameManager : MonoBehaviour {
 				if(blockController!=null)
 				{
 					
-						Vector3 oldPos = blockController.transform.localPosition;
-						// newPos is computed but not used. The actual position is set on the next
-						// line with z forced to 1.
-						Vector3 newPos = new Vector3(oldPos.x,oldPos.y+80*moveIden,oldPos.z);
-						blockController.transform.localPosition=new Vector3(blockController.transform.localPosition.x,blockController.transform.localPosition.y+80*moveIden,1);
+						blockController.transform.localPosition=new Vector3(blockController.transform.localPosition.x,blockController.transform.localPosition.y+80*rowShift,1);
 						// Move.
-						blockController.row-=moveIden;
+						blockController.row-=rowShift;
 
 						// Update next row to get error; no block is on the ground row after a rise.
 						blockController.nextRow=blockController.row;
@@ -2073,7 +2066,7 @@ public class GameManager : MonoBehaviour {
 
 			}
 			gameState=GameState.kStatePlaying;
-		}else if(!isSameRow && currentMove>0){
+		}else if(!canRise && currentMove>0){
 				if(CheckMove())
 				{
 				// Check condition fill block
@@ -2082,7 +2075,7 @@ public class GameManager : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Check condition moving column --2
+	/// Check condition moving column
 	/// </summary>
 	private void CheckMovingColumn()
 	{
@@ -2117,7 +2110,7 @@ public class GameManager : MonoBehaviour {
 		for(int i=endCol;i<=8;i++)
 		{
 			bool isMovedLeft=true;
-			List<BlockController> _lsBlockRed = new List<BlockController>();
+			List<BlockController> lsBlockDaDen = new List<BlockController>();
 
 			// Plus cond check for kPlayTimeWaterMode in case they are no 9 colums red
 			if(playMode != PlayMode.kPlayTimeWaterMode)
@@ -2136,7 +2129,7 @@ public class GameManager : MonoBehaviour {
 						{
 							if(lsBlock[j].type==BlockTypes.kBlockTypeDaDen)
 							{
-								_lsBlockRed.Add(lsBlock[j]);
+								lsBlockDaDen.Add(lsBlock[j]);
 							}
 							else
 							{
@@ -2167,7 +2160,7 @@ public class GameManager : MonoBehaviour {
 			if(isMovedLeft)
 			{
 				// Check move while will occur none
-				for(int j=0;j<_lsBlockRed.Count;j++)
+				for(int j=0;j<lsBlockDaDen.Count;j++)
 				{
 					// Black blocks stay fixed. A shift is refused if the column to the left has a
 					// non-black block on the same row as a black block here, because moving it
@@ -2179,7 +2172,7 @@ public class GameManager : MonoBehaviour {
 							if(lsBlock[k].column==i-1)
 							{
 								BlockController temp = lsBlock[k];
-								if(temp.row == _lsBlockRed[j].row && temp.type!=BlockTypes.kBlockTypeDaDen)
+								if(temp.row == lsBlockDaDen[j].row && temp.type!=BlockTypes.kBlockTypeDaDen)
 								{
 									isMovedLeft=false;
 									break;
@@ -2202,7 +2195,7 @@ public class GameManager : MonoBehaviour {
 					
 
 					isMovingColumn=true;
-					List<BlockController> lsBlockCod9 = new List<BlockController>();
+					List<BlockController> lsShiftedBlocks = new List<BlockController>();
 					for(int j=0;j<lsBlock.Count;j++)
 					{
 						if(lsBlock[j] !=null && lsBlock[j].column==i-1 && lsBlock[j].row>=0)
@@ -2224,14 +2217,14 @@ public class GameManager : MonoBehaviour {
 									// where a higher column has a smaller x.
 									controller.transform.localPosition=new Vector3(controller.transform.localPosition.x-controller.width,controller.transform.localPosition.y,controller.transform.localPosition.z);
 									controller.column++;
-									lsBlockCod9.Add(controller);
+									lsShiftedBlocks.Add(controller);
 								}
 							}else
 							{
 								
 								controller.transform.localPosition=new Vector3(controller.transform.localPosition.x-controller.width,controller.transform.localPosition.y,controller.transform.localPosition.z);
 								controller.column++;
-								lsBlockCod9.Add(controller);
+								lsShiftedBlocks.Add(controller);
 							}
 						
 							controller.isUpdate=true;
@@ -2241,42 +2234,42 @@ public class GameManager : MonoBehaviour {
 					}
 					
 					// Find the lowest in column 9 to do all column is same value row with that.
-					for(int i1=0;i1<lsBlockCod9.Count;i1++)
+					for(int i1=0;i1<lsShiftedBlocks.Count;i1++)
 					{
-						for(int j=i1+1;j<lsBlockCod9.Count;j++)
+						for(int j=i1+1;j<lsShiftedBlocks.Count;j++)
 						{
-							BlockController b1 = lsBlockCod9[i1];
+							BlockController b1 = lsShiftedBlocks[i1];
 							int max= b1.row;							
-							BlockController b2 = lsBlockCod9[j];
+							BlockController b2 = lsShiftedBlocks[j];
 							if(playMode!= PlayMode.kPlayTimeWaterMode)
 							{
 								if(b2.row>max)
 								{
 
-								BlockController temp = lsBlockCod9[j];
-								lsBlockCod9[j]=lsBlockCod9[i1];
-								lsBlockCod9[i1]=temp;
+								BlockController temp = lsShiftedBlocks[j];
+								lsShiftedBlocks[j]=lsShiftedBlocks[i1];
+								lsShiftedBlocks[i1]=temp;
 								}	
 							}else
 							{
 								if(b2.row<max)
 								{
 
-								BlockController temp = lsBlockCod9[j];
-								lsBlockCod9[j]=lsBlockCod9[i1];
-								lsBlockCod9[i1]=temp;
+								BlockController temp = lsShiftedBlocks[j];
+								lsShiftedBlocks[j]=lsShiftedBlocks[i1];
+								lsShiftedBlocks[i1]=temp;
 								}
 							}
 
 						}
 					}
 
-					for(int j=0;j<lsBlockCod9.Count;j++)
+					for(int j=0;j<lsShiftedBlocks.Count;j++)
 					{
 
 						if(playMode!= PlayMode.kPlayTimeWaterMode)
 						{
-							if(lsBlockCod9[j].type==BlockTypes.kBlockTypeDaDen)
+							if(lsShiftedBlocks[j].type==BlockTypes.kBlockTypeDaDen)
 							{
 								continue;
 							}
@@ -2286,25 +2279,25 @@ public class GameManager : MonoBehaviour {
 								if(j==0)
 								{
 									// Update from previous
-									if (lsBlockCod9[j].row != 8)
+									if (lsShiftedBlocks[j].row != 8)
 									{
-										lsBlockCod9[j].row = 8;
-										lsBlockCod9[j].nextRow = 8;
-										lsBlockCod9[j].isMoving = true;
+										lsShiftedBlocks[j].row = 8;
+										lsShiftedBlocks[j].nextRow = 8;
+										lsShiftedBlocks[j].isMoving = true;
 
 										// Update attribute
-										lsBlockCod9[j].isUpdate = true;
+										lsShiftedBlocks[j].isUpdate = true;
 									}
 								}
 								else
 								{
-									if (CheckClearBlock(lsBlockCod9[j - 1].nextRow-1, lsBlockCod9[j - 1].column))
+									if (CheckClearBlock(lsShiftedBlocks[j - 1].nextRow-1, lsShiftedBlocks[j - 1].column))
 									{
-										lsBlockCod9[j].row = lsBlockCod9[j - 1].nextRow - 1;
-										lsBlockCod9[j].nextRow = lsBlockCod9[j - 1].nextRow - 1;
-										lsBlockCod9[j].isMoving = true;
+										lsShiftedBlocks[j].row = lsShiftedBlocks[j - 1].nextRow - 1;
+										lsShiftedBlocks[j].nextRow = lsShiftedBlocks[j - 1].nextRow - 1;
+										lsShiftedBlocks[j].isMoving = true;
 
-										lsBlockCod9[j].isUpdate = true;
+										lsShiftedBlocks[j].isUpdate = true;
 									}
 
 								}
@@ -2313,24 +2306,24 @@ public class GameManager : MonoBehaviour {
 								if(j==0)
 								{
 									// Update from previous
-									if (lsBlockCod9[j].row != 0)
+									if (lsShiftedBlocks[j].row != 0)
 									{
-										lsBlockCod9[j].row = 0;
-										lsBlockCod9[j].nextRow = 0;
-										lsBlockCod9[j].isMoving = true;
+										lsShiftedBlocks[j].row = 0;
+										lsShiftedBlocks[j].nextRow = 0;
+										lsShiftedBlocks[j].isMoving = true;
 
 										// Update attribute
-										lsBlockCod9[j].isUpdate = true;
+										lsShiftedBlocks[j].isUpdate = true;
 									}
 								}
 								else
 								{
 									{
-										lsBlockCod9[j].row = lsBlockCod9[j - 1].nextRow + 1;
-										lsBlockCod9[j].nextRow = lsBlockCod9[j - 1].nextRow + 1;
-										lsBlockCod9[j].isMoving = true;
+										lsShiftedBlocks[j].row = lsShiftedBlocks[j - 1].nextRow + 1;
+										lsShiftedBlocks[j].nextRow = lsShiftedBlocks[j - 1].nextRow + 1;
+										lsShiftedBlocks[j].isMoving = true;
 
-										lsBlockCod9[j].isUpdate = true;
+										lsShiftedBlocks[j].isUpdate = true;
 									}
 
 								}
@@ -2355,54 +2348,53 @@ public class GameManager : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Find the neighbor to assist --4
+	/// Find the neighbor to assist
 	/// </summary>
 	private void FindNeighborToAssist()
 	{
-		bool isCheck=CheckMove();
-		if(isCheck)
+		if(CheckMove())
 		{
 			return;
 		}
 		UpdateAllBlock();
-		BlockController backBlock=null;
-		int countCheckSore=0;
-		int maxIdx=0;
+		BlockController hintBlock=null;
+		int hintPairCount=0;
+		int maxVisibleRow=0;
 		if(playMode==PlayMode.kPlayTimeWaterMode)
 		{
-			maxIdx=4;
+			maxVisibleRow=Constants.kMaxRowIndexWaterMode;
 		}else
 		{
-			maxIdx=8;
+			maxVisibleRow=Constants.kMaxRowIndexOtherMode;
 		}
-		for(int n=Random.Range(0,lsBlock.Count - 1), end=n+lsBlock.Count - 1;countCheckSore==0 && n<end;n++)
+		for(int n=Random.Range(0,lsBlock.Count - 1), end=n+lsBlock.Count - 1;hintPairCount==0 && n<end;n++)
 		{
 			// From a random start each block is tried once; the highest index is excluded, so the
 			// last block in the list is never picked as a hint. With no colour pair in the visible
 			// rows none is found and no block glows.
 			int idx= n%(lsBlock.Count - 1);
 			
-			backBlock = lsBlock[idx];
-			if(backBlock!=null && lsBlock[idx].row<=maxIdx)
+			hintBlock = lsBlock[idx];
+			if(hintBlock!=null && lsBlock[idx].row<=maxVisibleRow)
 			{
-				for(int i=0;i<backBlock.lsNearblock.Count;i++)
+				for(int i=0;i<hintBlock.lsNearblock.Count;i++)
 				{
 					// Only the colour types 1..7 within the visible rows count as a valid hint
 					// pair.
-					if(backBlock.lsNearblock[i]!=null && backBlock
+					if(hintBlock.lsNearblock[i]!=null && hintBlock
 						.lsNearblock[i]
 						.state !=BlockState.kStateLoading
-						&& backBlock
+						&& hintBlock
 						.lsNearblock[i]		
-						.type==backBlock.type
-						&& (int)backBlock.type >=1 && (int)backBlock.type<=7)
+						.type==hintBlock.type
+						&& hintBlock.type>=BlockTypes.kBlockTypeColorCam && hintBlock.type<=BlockTypes.kBlockTypeColorXDuong)
 					{
-						countCheckSore++;
+						hintPairCount++;
 					}
 				}
 			}
 		}
-		if(countCheckSore>0)
+		if(hintPairCount>0)
 		{
 						// Find block state
 			for(int i=0;i<lsBlock.Count;i++)
@@ -2414,7 +2406,7 @@ public class GameManager : MonoBehaviour {
 				}
 			}
 			
-					backBlock.ChangeState(BlockState.kStatePhatSang);
+					hintBlock.ChangeState(BlockState.kStatePhatSang);
 		}
 		
 	}
@@ -2486,9 +2478,9 @@ public class GameManager : MonoBehaviour {
 		// Rule by win with red blocks
 		BlockController targetBlock=null;
 		
-		int indexRed=0;
+		int visibleBlockCount=0;
 		// The loop picks a random block while counting visible non-black blocks. If none remain,
-		// the fire blast awards the leftover moves. indexRed is not reset between passes, so it
+		// the fire blast awards the leftover moves. visibleBlockCount is not reset between passes, so it
 		// only grows. The loop can only spin again if lsBlock is empty.
 		while(targetBlock==null)
 		{
@@ -2511,18 +2503,18 @@ public class GameManager : MonoBehaviour {
 					{
 						if(playMode==PlayMode.kPlayTimeWaterMode)
 						{
-							if(temp.row<=4)
+							if(temp.row<=Constants.kMaxRowIndexWaterMode)
 							{
-								indexRed++;
+								visibleBlockCount++;
 							}
-						}else if(temp.row<=8)
+						}else if(temp.row<=Constants.kMaxRowIndexOtherMode)
 						{
-							indexRed++;
+							visibleBlockCount++;
 						}
 						
 					}
 			}
-			if(indexRed==0) 
+			if(visibleBlockCount==0) 
 			{
 				StartCoroutine(FireBlast());
 				return;
@@ -2548,7 +2540,7 @@ public class GameManager : MonoBehaviour {
             int idx = i%5;
 			Vector3 targetPos =lsParticlePos[idx].transform.localPosition;
 
-			RunAnimatonSkillMove(targetPos);
+			RunAnimationSkillMove(targetPos);
 			yield return new WaitForSeconds(0.55f);
 			
 			int pIdx = i%3;
@@ -2564,7 +2556,7 @@ public class GameManager : MonoBehaviour {
 		endPopup.SetActive(true);
 		ShowPopUp();
 	}
-	void RunAnimatonSkillMove(Vector3 targetPos)
+	void RunAnimationSkillMove(Vector3 targetPos)
 	{
 		// skillMove
 		skillMove.transform.localPosition = movePoint.transform.localPosition;
@@ -2584,7 +2576,7 @@ public class GameManager : MonoBehaviour {
 		interAd.ShowBanner();
 		endPopup.SetActive(true);
 		bgMusic.Stop();
-		EndgameController endgameController = (EndgameController)endPopup.GetComponent(typeof(EndgameController));
+		EndgameController endgameController = endPopup.GetComponent<EndgameController>();
 		endgameController.SetupPopup(gameState);
 	}
 	// Coroutine to kill block
@@ -2592,7 +2584,7 @@ public class GameManager : MonoBehaviour {
 	{
 
 		// Here target will be destroyed over, so we will not wait desconstructor
-		if(block== null || (int)block.state!=0 || block.type== BlockTypes.kBlockTypeDaDen)
+		if(block== null || block.state!=BlockState.kStateNormal || block.type== BlockTypes.kBlockTypeDaDen)
 		{
 			Debug.Log("RETURN HERE!");
 			gameState=GameState.kStateEndGame;
@@ -2617,8 +2609,7 @@ public class GameManager : MonoBehaviour {
 	
 		DecreaseNumberMove();
 
-		int numBlock =lsBlock.Count;
-		if(numBlock>0)
+		if(lsBlock.Count>0)
 		{
 			yield return new WaitForSeconds(0.5f);
 			// Resetting the state to end-game after the delay makes Update call AutoEndGame again
@@ -2631,7 +2622,6 @@ public class GameManager : MonoBehaviour {
 		}
 		
 	}
-	// --3
 	public void CheckFillBlock()
 	{
 
@@ -2641,47 +2631,47 @@ public class GameManager : MonoBehaviour {
 			return;
 		}
 		UpdateListColumnCount();
-		int maxSub=lsColumnCount[0];
-		int maxSub2 = lsColumnCount[0];
+		int minCount=lsColumnCount[0];
+		int maxCount = lsColumnCount[0];
 		int maxCol=0;int minCol=0;
 		for(int i=0;i<lsColumnCount.Count;i++)
 		{
 			// The first pass takes the last column with the fewest blocks, because of the <=. The
 			// second picks the tallest column, breaking ties toward that short column. The third
 			// then re-picks the shortest column, breaking ties toward the tallest.
-			if(lsColumnCount[i]<=maxSub)
+			if(lsColumnCount[i]<=minCount)
 			{
 				minCol=i;
-				maxSub=lsColumnCount[minCol];
+				minCount=lsColumnCount[minCol];
 			}
 		}
 		for(int i=0;i<lsColumnCount.Count;i++)
 		{
-			if(lsColumnCount[i]>maxSub2)
+			if(lsColumnCount[i]>maxCount)
 			{
 				maxCol=i;
-				maxSub2=lsColumnCount[maxCol];
-			}else if(lsColumnCount[i]==maxSub2 &&  Mathf.Abs(i-minCol)<Mathf.Abs(maxCol-minCol))
+				maxCount=lsColumnCount[maxCol];
+			}else if(lsColumnCount[i]==maxCount &&  Mathf.Abs(i-minCol)<Mathf.Abs(maxCol-minCol))
 			{
 				maxCol=i;
-				maxSub2=lsColumnCount[maxCol];
+				maxCount=lsColumnCount[maxCol];
 			}
 		}
 		for(int i=0;i<lsColumnCount.Count;i++)
 		{
-			if(lsColumnCount[i]<maxSub)
+			if(lsColumnCount[i]<minCount)
 			{
 				minCol=i;
-				maxSub=lsColumnCount[minCol];
-			}else if(lsColumnCount[i]==maxSub && Mathf.Abs(i-maxCol)<Mathf.Abs(minCol-maxCol))
+				minCount=lsColumnCount[minCol];
+			}else if(lsColumnCount[i]==minCount && Mathf.Abs(i-maxCol)<Mathf.Abs(minCol-maxCol))
 			{
 				minCol=i;
-				maxSub=lsColumnCount[minCol];
+				minCount=lsColumnCount[minCol];
 			}
 		}
 		// A block is only moved when the tallest column is more than 2 blocks higher than the
 		// shortest. For example, heights of 7 and 4 move a block, while 6 and 4 do not.
-		if(maxSub2-maxSub>2){
+		if(maxCount-minCount>2){
 			gameState=GameState.kStateLoading;
 			StartCoroutine(FillBlock(maxCol,minCol));
 
@@ -2731,13 +2721,13 @@ public class GameManager : MonoBehaviour {
 		}
 	}
 	// Coroutine to filling block
-	public IEnumerator FillBlock(int idx1,int idx2)
+	public IEnumerator FillBlock(int fromCol,int toCol)
 	{
 
 		UpdateListColumnCount();
 		
-		BlockController blockIdx1=null;
-		BlockController blockIdx2=null;
+		BlockController fromTop=null;
+		BlockController toTop=null;
 		for(int i=0;i<lsBlock.Count;i++)
 		{
 			BlockController block = lsBlock[i];
@@ -2754,28 +2744,28 @@ public class GameManager : MonoBehaviour {
 			if(block != null && block.type != BlockTypes.kBlockTypeNone && block.type != BlockTypes.kBlockTypeDaDen)
 			{
 				block.UpdateBlock();
-				if(block.column == idx1)
+				if(block.column == fromCol)
 				{
-					if(blockIdx1==null)
+					if(fromTop==null)
 					{
-						blockIdx1=block;	
+						fromTop=block;	
 					}else
 					{
-						if(blockIdx1.row>block.row)
+						if(fromTop.row>block.row)
 						{
-						blockIdx1=block;
+						fromTop=block;
 						}
 					}
-				}else if(block.column == idx2)
+				}else if(block.column == toCol)
 				{
-					if(blockIdx2==null)
+					if(toTop==null)
 					{
-						blockIdx2=block;
+						toTop=block;
 					}else
 					{
-						if(blockIdx2.row>block.row)
+						if(toTop.row>block.row)
 						{
-							blockIdx2=block;
+							toTop=block;
 						}
 					}
 				}
@@ -2784,7 +2774,7 @@ public class GameManager : MonoBehaviour {
 			
 		}
 		
-		if(blockIdx1!=null && (blockIdx1.isMoving || blockIdx1.type==BlockTypes.kBlockTypeDaDen))
+		if(fromTop!=null && (fromTop.isMoving || fromTop.type==BlockTypes.kBlockTypeDaDen))
 		{
 			if(playMode!=PlayMode.kPlayWaterMode)
 			{
@@ -2794,44 +2784,44 @@ public class GameManager : MonoBehaviour {
 			}
 		
 		}
-		if(blockIdx2!=null && blockIdx2.isMoving && playMode!= PlayMode.kPlayWaterMode)
+		if(toTop!=null && toTop.isMoving && playMode!= PlayMode.kPlayWaterMode)
 		{
 			
 				gameState=GameState.kStatePlaying;
 				yield return true;
 				yield break;
 		}
-		if(blockIdx1!=null){
+		if(fromTop!=null){
 			isFillBlock=true;
 				Vector3[] paths;
-				if(blockIdx2!=null)
+				if(toTop!=null)
 				{
 					
 					
 					// The moved block is placed one row above the target column's top. Its row and
 					// column are updated before the tween starts, so matching sees the final cell
 					// immediately. An empty target column receives it on row 8.
-					paths= FindNearestWay(blockIdx1.row,blockIdx1.column,blockIdx2.row-1,blockIdx2.column);
+					paths= FindNearestWay(fromTop.row,fromTop.column,toTop.row-1,toTop.column);
 					
 					// Update attribute for blockIndx1
-					blockIdx1.row=blockIdx2.row-1;
-					blockIdx1.column = blockIdx2.column;
+					fromTop.row=toTop.row-1;
+					fromTop.column = toTop.column;
 				}
 				else
 				{
-					paths= FindNearestWay(blockIdx1.row,blockIdx1.column,8,idx2);
+					paths= FindNearestWay(fromTop.row,fromTop.column,8,toCol);
 					// Update attribute for blockIndx1
-					blockIdx1.row=8;
-					blockIdx1.column=idx2;
+					fromTop.row=8;
+					fromTop.column=toCol;
 				}
-				blockIdx1.isRotate=true;
-				blockIdx1.stopRotate=false;
+				fromTop.isRotate=true;
+				fromTop.stopRotate=false;
 				if(paths.Length==1)
 				{
-					blockIdx1.MoveTo(0.5f,paths[0]);
+					fromTop.MoveTo(0.5f,paths[0]);
 				}else
 				{
-				blockIdx1.MoveTo(0.6f,paths);	
+				fromTop.MoveTo(0.6f,paths);	
 				}
 				
 				UpdateListColumnCount();
@@ -2887,11 +2877,10 @@ public class GameManager : MonoBehaviour {
 	}
 	/// <summary>
 	/// Finds the top block in col.
-	/// --5
 	/// </summary>
 	/// <returns>The top block in col.</returns>
 	/// <param name="colIdx">Col index.</param>
-	public BlockController FindTopBlockInCol(int colIdx,bool forNeareastWay)
+	public BlockController FindTopBlockInCol(int colIdx,bool forNearestWay)
 	{
 		BlockController block =null;
 		// Rows are scanned from 8 to 0, so the last block found is the one with the smallest row:
@@ -2959,7 +2948,6 @@ public class GameManager : MonoBehaviour {
 	}
 	/// <summary>
 	/// Checks the move.
-	/// --6
 	/// </summary>
 	/// <returns><c>true</c>, if move was checked, <c>false</c> otherwise.</returns>
 	public bool CheckMove()
@@ -2967,7 +2955,7 @@ public class GameManager : MonoBehaviour {
 		// This returns true when no pair of same-type, non-loading neighbours exists. It means no
 		// move is available, not that a move exists. Its callers rely on true meaning the board is
 		// stuck.
-		bool flag=true;
+		bool isStuck=true;
 		for(int i=0;i<lsBlock.Count;i++)
 		{
 			// check here to upadte
@@ -2979,44 +2967,43 @@ public class GameManager : MonoBehaviour {
 				BlockController controller = lsBlock[i];
 				if(controller.type!=BlockTypes.kBlockTypeNone 
 
-					&& (int)controller.type !=0 &&
+					&& controller.type!=BlockTypes.kBlockTypeGift &&
 					controller.type!=BlockTypes.kBlockTypeDaDen 
-					&& controller.type!=BlockTypes.kBlockTypeSauHai && flag)
+					&& controller.type!=BlockTypes.kBlockTypeSauHai && isStuck)
 				{
 					if(controller.blockBot!=null && 
 						controller.blockBot.state != BlockState.kStateLoading &&
 						controller.blockBot.type==controller.type && 
 						controller.type != BlockTypes.kBlockTypeDaDen)
 					{
-						flag=false;
+						isStuck=false;
 					}else if(controller.blockTop!=null && 
 						controller.blockTop.state != BlockState.kStateLoading &&
 						controller.blockTop.type==controller.type &&
 						controller.type != BlockTypes.kBlockTypeDaDen )
 					{
-						flag=false;
+						isStuck=false;
 					}else if(controller.blockRight!=null &&
 						controller.blockRight.state != BlockState.kStateLoading &&
 						controller.blockRight.type==controller.type && 
 						controller.type != BlockTypes.kBlockTypeDaDen)
 					{
-						flag=false;
+						isStuck=false;
 					}else if(controller.blockLeft!=null && 
 						controller.blockLeft.state != BlockState.kStateLoading &&
 						controller.blockLeft.type==controller.type && 
 						controller.type != BlockTypes.kBlockTypeDaDen)
 					{
-						flag=false;
+						isStuck=false;
 					}
 
 				}
 			}
 
 		}
-		return flag;
+		return isStuck;
 	}
 	// Call index in all blocks.
-	// --7
 	public void UpdateAllBlock()
 	{
 		for(int i=0;i<lsBlock.Count;i++)
@@ -3043,7 +3030,7 @@ public class GameManager : MonoBehaviour {
 
 	public bool CheckClearBlock(int row, int col)
 	{
-		bool flag=true;
+		bool isClear=true;
 		for(int i=0;i<lsBlock.Count;i++)
 		{
 			if(lsBlock[i]!=null)
@@ -3051,12 +3038,12 @@ public class GameManager : MonoBehaviour {
 				BlockController item = lsBlock[i];
 				if(item.row == row && item.column==col)
 				{
-					flag=false;
+					isClear=false;
 					break;
 				}
 			}
 		}
-		return flag;
+		return isClear;
 	}
 	/// <summary>
 	/// Finds the nearest row in col.
@@ -3105,7 +3092,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public List<BlockController> FindListBlockTop(BlockController block)
 	{
-		List<BlockController> listBlockCond = new List<BlockController>();
+		List<BlockController> listBlockTop = new List<BlockController>();
 
 		int row = block.row;
 
@@ -3128,7 +3115,7 @@ public class GameManager : MonoBehaviour {
 				}
 				if(temp!=null)
 				{
-					listBlockCond.Add(temp);
+					listBlockTop.Add(temp);
 				}
 			}		
 		}else
@@ -3154,13 +3141,13 @@ public class GameManager : MonoBehaviour {
 					{
 						break;
 					}
-					listBlockCond.Add(temp);
+					listBlockTop.Add(temp);
 				}
 			}
 		}
 		
 
-		return listBlockCond;
+		return listBlockTop;
 	}
 
 	/// <summary>
@@ -3176,7 +3163,7 @@ public class GameManager : MonoBehaviour {
 		if(finishCol>startCol)
 		{
 			int maxReach=startCol;
-			int maxReach2=9;
+			int minTopRow=9;
 			// This walks toward the target while each column's stack top sits exactly one row
 			// below the start. The first waypoint then rides over those columns on the start row.
 			for(int idx=startCol+1;idx<finishCol;idx++)
@@ -3208,9 +3195,9 @@ public class GameManager : MonoBehaviour {
 				if(FindTopBlockColWithMaxRow(idx,startRow)!=null){
 					BlockController _block=FindTopBlockColWithMaxRow(idx,startRow);
 					int row=_block.row;
-					if(row<maxReach2)
+					if(row<minTopRow)
 					{
-						maxReach2=row;										
+						minTopRow=row;										
 					}
 				}
 			}
@@ -3218,11 +3205,11 @@ public class GameManager : MonoBehaviour {
 			// When a column between is taller than the target row, the path passes above its top
 			// before dropping. Otherwise the path ends at the target cell. A target in the same
 			// column returns an empty path.
-			if(maxReach2<finishRow && maxReach2 != 9)
+			if(minTopRow<finishRow && minTopRow != 9)
 			{
 				
-				Vector3 maxReached = new Vector3(firstBlock.transform.localPosition.x-finishCol*w,firstBlock.transform.localPosition.y-((maxReach2-1)*h),1);
-				path.Add(maxReached);
+				Vector3 overTopPos = new Vector3(firstBlock.transform.localPosition.x-finishCol*w,firstBlock.transform.localPosition.y-((minTopRow-1)*h),1);
+				path.Add(overTopPos);
 			
 
 			}
@@ -3232,7 +3219,7 @@ public class GameManager : MonoBehaviour {
 		}else if(finishCol<startCol)
 		{
 			int maxReach=startCol;
-			int maxReach2=9;
+			int minTopRow=9;
 			for(int idx=startCol-1;idx>finishCol;idx--)
 			{
 				if(FindTopBlockColWithMaxRow(idx,startRow)!=null){
@@ -3262,36 +3249,34 @@ public class GameManager : MonoBehaviour {
 				if(FindTopBlockColWithMaxRow(idx,startRow)!=null){
 					BlockController _block=FindTopBlockColWithMaxRow(idx,startRow);
 					int row=_block.row;
-					if(row<maxReach2)
+					if(row<minTopRow)
 					{
-						maxReach2=row;										
+						minTopRow=row;										
 					}
 				}
 			}
 
-			if(maxReach2<finishRow && maxReach2 != 9)
+			if(minTopRow<finishRow && minTopRow != 9)
 			{
 				
-				Vector3 maxReached = new Vector3(firstBlock.transform.localPosition.x-finishCol*w,firstBlock.transform.localPosition.y-(maxReach2-1)*h,1);
-				path.Add(maxReached);
+				Vector3 overTopPos = new Vector3(firstBlock.transform.localPosition.x-finishCol*w,firstBlock.transform.localPosition.y-(minTopRow-1)*h,1);
+				path.Add(overTopPos);
 			}
 				Vector3 target = new Vector3(firstBlock.transform.localPosition.x-finishCol*w,firstBlock.transform.localPosition.y-finishRow*h,1);
 					path.Add(target);
 			
 		}
 
-		Vector3[] result = path.ToArray();
-		return result;
+		return path.ToArray();
 	}
 	
 	/// <summary>
 	/// Finds the type of the block touch hit.
-	/// --1
 	/// </summary>
 	private BlockTypes FindBlockTypeTouchHit(Vector3 targetPos)
 	{
 		BlockTypes typeFinal = BlockTypes.kBlockTypeNone;
-		BlockTypes typeWrapper = BlockTypes.kBlockTypeNone;
+		BlockTypes fallbackType = BlockTypes.kBlockTypeNone;
 		for (int i = 0; i < lsBlock.Count; i++)
 		{
 			if (lsBlock[i] != null)
@@ -3300,11 +3285,11 @@ public class GameManager : MonoBehaviour {
 				// Only colour types 1..7 can be targets. If the touch misses every such block, the
 				// first one in the list is used, so releasing the skill always picks some colour.
 				// It returns None when no colour blocks exist.
-				if ((int)controller.type >= 1 && (int)controller.type <= 7)
+				if (controller.type >= BlockTypes.kBlockTypeColorCam && controller.type <= BlockTypes.kBlockTypeColorXDuong)
 				{
-					if (typeWrapper == BlockTypes.kBlockTypeNone)
+					if (fallbackType == BlockTypes.kBlockTypeNone)
 					{
-						typeWrapper = controller.type;
+						fallbackType = controller.type;
 					}
 					Bounds b = controller.rTransform.GetComponent<Renderer>().bounds;
 					if (targetPos.y > b.min.y && targetPos.y < b.max.y)
@@ -3318,9 +3303,9 @@ public class GameManager : MonoBehaviour {
 				}
 			}
 		}
-		if (!((int) typeFinal >= 1 && (int) typeFinal <= 7))
+		if (!(typeFinal >= BlockTypes.kBlockTypeColorCam && typeFinal <= BlockTypes.kBlockTypeColorXDuong))
 		{
-			typeFinal = typeWrapper;
+			typeFinal = fallbackType;
 		}
 		return typeFinal;
 	}
@@ -3335,17 +3320,17 @@ public class GameManager : MonoBehaviour {
 			}
 		}
 
-		int maxIdx=0;
+		int maxVisibleRow=0;
 		if(playMode == PlayMode.kPlayTimeWaterMode)
 		{
-			maxIdx=4;
+			maxVisibleRow=Constants.kMaxRowIndexWaterMode;
 		}else
 		{
-			maxIdx=8;
+			maxVisibleRow=Constants.kMaxRowIndexOtherMode;
 		}
 		for(int i=0;i<lsBlock.Count;i++)
 		{
-			if(lsBlock[i]!=null && lsBlock[i].type==type && type!=BlockTypes.kBlockTypeDaDen && lsBlock[i].row<=maxIdx)
+			if(lsBlock[i]!=null && lsBlock[i].type==type && type!=BlockTypes.kBlockTypeDaDen && lsBlock[i].row<=maxVisibleRow)
 			{
 				lsBlock[i].ChangeState(BlockState.kStatePhatSang);
 			}
@@ -3357,24 +3342,23 @@ public class GameManager : MonoBehaviour {
 	
 		List<BlockController> lsTarget = new List<BlockController>();
 		UpdateAllBlock();
-		int maxIdx=0;
+		int maxVisibleRow=0;
 		if(playMode == PlayMode.kPlayTimeWaterMode)
 		{
-			maxIdx=4;
+			maxVisibleRow=Constants.kMaxRowIndexWaterMode;
 		}else
 		{
-			maxIdx=8;
+			maxVisibleRow=Constants.kMaxRowIndexOtherMode;
 		}
 		for(int i=0;i<lsBlock.Count;i++)
 		{
 			// Find target block to destroy
 			if(lsBlock[i]!=null && lsBlock[i].type ==type 
 				&& lsBlock[i].state != BlockState.kStateLighting 
-				 && lsBlock[i].row<=maxIdx)
+				 && lsBlock[i].row<=maxVisibleRow)
 			{
 				
 				
-				Vector3 _target = lsBlock[i].transform.localPosition;
 
 				// Add to target
 				lsTarget.Add(lsBlock[i]);
@@ -3390,12 +3374,11 @@ public class GameManager : MonoBehaviour {
 	IEnumerator RunActionLighting(BlockTypes type)
 	{
 		List<BlockController> lsTarget = FindListTargetToLighting(type);
-		Transform spLighting = lighting.transform.FindChild("Sprite");
 
 			gameState= GameState.kStateLoading;
 			for (int i = 0; i < lsTarget.Count; i++)
 			{
-				if (!(lsTarget[i] == null))
+				if (lsTarget[i] != null)
 				{
 					// Sound
 					audioLighting.Play();
@@ -3413,7 +3396,7 @@ public class GameManager : MonoBehaviour {
 					Animator animator = lighting.GetComponent<Animator>();
 					animator.SetBool("invisible",false);
 					// Action storm to bright on block 
-					GameObject stormLighting = (GameObject)Instantiate(Resources.Load("Prefabs/FX/SetChum"),
+					GameObject stormLighting = (GameObject)Instantiate(Resources.Load(Constants.kStringLinkToPrefabSetChum),
 						lsTarget[i].transform.localPosition,
 						Quaternion.identity);
 		
@@ -3518,7 +3501,7 @@ public class GameManager : MonoBehaviour {
 	private bool CheckPath(int colSource,int colDes,int rowSource)
 	{
 		
-		bool isLeftPath=true;
+		bool isClearPath=true;
 		if(colSource<colDes)
 		{
 			// For a move right-to-left in index order, the row below must be clear from the target
@@ -3528,19 +3511,19 @@ public class GameManager : MonoBehaviour {
 			{
 				if(!CheckClearBlock(rowSource+1,i))
 				{
-					isLeftPath=false;
+					isClearPath=false;
 					break;
 				}
 			}
-			if(!isLeftPath)
+			if(!isClearPath)
 			{
 				// Check right path
-				isLeftPath=true;
+				isClearPath=true;
 					for(int i=colDes;i>colSource;i--)
 					{
 						if(!CheckClearBlock(rowSource,i))
 						{
-							isLeftPath=false;
+							isClearPath=false;
 							break;
 						}
 					}
@@ -3551,7 +3534,7 @@ public class GameManager : MonoBehaviour {
 		
 			if(!CheckClearBlock(rowSource,colDes) )
 			{
-				isLeftPath=false;
+				isClearPath=false;
 			}
 		}else
 		{
@@ -3561,26 +3544,26 @@ public class GameManager : MonoBehaviour {
 			{
 				if(!CheckClearBlock(rowSource+1,i))
 				{
-					isLeftPath=false;
+					isClearPath=false;
 					break;
 				}
 			}
 			// Check course for down to target row first
-			if(!isLeftPath)
+			if(!isClearPath)
 			{
 				// Check right path
-				isLeftPath=true;
+				isClearPath=true;
 					for(int i=colDes;i<colSource;i++)
 					{
 						if(!CheckClearBlock(rowSource,i))
 						{
-							isLeftPath=false;
+							isClearPath=false;
 							break;
 						}
 					}
 			}
 		}
-		return isLeftPath;
+		return isClearPath;
 	}
 	// new algor
 	public bool CheckWinBlockSau(BlockIndex blockIdx)
