@@ -432,7 +432,7 @@ public class ButtonController : MonoBehaviour {
 	
 	public void PressedExit() {
 		// Pausing is only allowed during active play with no other panel open.
-		if(gameManager.isSetting == true || gameManager.gameState != GameState.kStatePlaying) {
+		if(gameManager.isSetting || gameManager.gameState != GameState.kStatePlaying) {
 			return; 
 		} else {
 			audioButton.Play();

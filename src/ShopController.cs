@@ -548,7 +548,6 @@ public class ShopController : MonoBehaviour {
 		int isPlaying = PlayerPrefs.GetInt("isPlaying");
 		Debug.Log ("onSMSPaymentSuccess. Itemid = " + itemId);
 
-		int id = itemId;
 		int numItem1 = PlayerPrefs.GetInt("NUMITEM1");
 		int numItem2 = PlayerPrefs.GetInt("NUMITEM2");
 		int numItem3 = PlayerPrefs.GetInt("NUMITEM3");
@@ -556,19 +555,19 @@ public class ShopController : MonoBehaviour {
 		int numItem5 = PlayerPrefs.GetInt("NUMITEM5");
 		// Move packs (53-55) change only movePerLevel on the running game and are not written to
 		// PlayerPrefs.
-		if (id == 53)
+		if (itemId == 53)
 		{
 			GameManager.shareManager.movePerLevel +=3;
 		}
-		else if (id == 54)
+		else if (itemId == 54)
 		{
 			GameManager.shareManager.movePerLevel +=7;
 		}
-		else if (id == 55)
+		else if (itemId == 55)
 		{
 			GameManager.shareManager.movePerLevel += 12;
 		}
-		else if (id == 56)
+		else if (itemId == 56)
 		{
 			// Power-up packs always go into saved progress. They are added to the current game's
 			// counters only while a game is in progress (isPlaying != 0).
@@ -576,72 +575,72 @@ public class ShopController : MonoBehaviour {
 			PlayerPrefs.SetInt("NUMITEM1", numItem1+5);
 			
 		}
-		else if (id == 57)
+		else if (itemId == 57)
 		{
 			if(isPlaying != 0) { GameManager.shareManager.numItem1 +=10;} 
 			PlayerPrefs.SetInt("NUMITEM1", numItem1+10);
 		}
-		else if (id == 58)
+		else if (itemId == 58)
 		{
 			if(isPlaying != 0) { GameManager.shareManager.numItem1 +=24;} 
 			PlayerPrefs.SetInt("NUMITEM1", numItem1+24);
 		}
-		else if (id == 59)	// xeng
+		else if (itemId == 59)	// xeng
 		{
 			if(isPlaying != 0) {  GameManager.shareManager.numItem2 +=3;} 
 			PlayerPrefs.SetInt("NUMITEM2", numItem2+3);
 		}
-		else if (id == 60)	// xeng
+		else if (itemId == 60)	// xeng
 		{
 			if(isPlaying != 0) { GameManager.shareManager.numItem2 +=6;} 
 			PlayerPrefs.SetInt("NUMITEM2", numItem2+6);
 		}
-		else if (id == 61)	// xeng
+		else if (itemId == 61)	// xeng
 		{
 			if(isPlaying != 0) { GameManager.shareManager.numItem2 +=10;} 
 			PlayerPrefs.SetInt("NUMITEM2", numItem2+10);
 		}
-		else if (id == 62)	// but
+		else if (itemId == 62)	// but
 		{
 			if(isPlaying != 0) { GameManager.shareManager.numItem3 +=5;} 
 			PlayerPrefs.SetInt("NUMITEM3", numItem3+5);
 		}
-		else if (id == 63)	// but
+		else if (itemId == 63)	// but
 		{
 			if(isPlaying != 0) { GameManager.shareManager.numItem3 +=10;} 
 			PlayerPrefs.SetInt("NUMITEM3", numItem3+10);
 		}
-		else if (id == 64)	// but
+		else if (itemId == 64)	// but
 		{
 			if(isPlaying != 0) { GameManager.shareManager.numItem3 +=22;} 
 			PlayerPrefs.SetInt("NUMITEM3", numItem3+22);
 		}
-		else if (id == 65)	// Bom
+		else if (itemId == 65)	// Bom
 		{
 			if(isPlaying != 0) { GameManager.shareManager.numItem4 +=3;} 
 			PlayerPrefs.SetInt("NUMITEM4", numItem4+3);
 		}
-		else if (id == 66)	// Bom
+		else if (itemId == 66)	// Bom
 		{
 			if(isPlaying != 0) { GameManager.shareManager.numItem4 +=7;} 
 			PlayerPrefs.SetInt("NUMITEM4", numItem4+7);
 		}
-		else if (id == 67)	// Bom
+		else if (itemId == 67)	// Bom
 		{
 			if(isPlaying != 0) { GameManager.shareManager.numItem4 +=12;} 
 			PlayerPrefs.SetInt("NUMITEM4", numItem4+12);
 		}
-		else if (id == 68)	// Duc
+		else if (itemId == 68)	// Duc
 		{
 			if(isPlaying != 0) { GameManager.shareManager.numItem5 +=3;} 
 			PlayerPrefs.SetInt("NUMITEM5", numItem5+3);
 		}
-		else if (id == 69)	// Duc
+		else if (itemId == 69)	// Duc
 		{
 			if(isPlaying != 0) { GameManager.shareManager.numItem5 +=6;} 
 			PlayerPrefs.SetInt("NUMITEM5", numItem5+6);
 		}
-		else if (id == 70)	// Duc
+		else if (itemId == 70)	// Duc
 		{
 			if(isPlaying != 0) { GameManager.shareManager.numItem5 +=10;} 
 			PlayerPrefs.SetInt("NUMITEM5", numItem5+10);

@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Globalization;
 
-using CodeBetter.Json;
-
 namespace CodeBetter.Json
 
 {

@@ -11,7 +11,7 @@ namespace CodeBetter.Json.Helpers
     /// </summary>
     internal static class ListHelper
     {
-        private static readonly Type _IReadonlyGenericType = typeof(ReadOnlyCollection<>);
+        private static readonly Type _ReadOnlyCollectionType = typeof(ReadOnlyCollection<>);
 
         /// <summary>
         /// Retrieves the list item type of an <see cref="System.Array">array</see> or <see
@@ -78,7 +78,7 @@ namespace CodeBetter.Json.Helpers
             else if (listType.GetConstructor(BindingFlags.Instance | BindingFlags.Public, null,
                   new Type[] { }, null) != null)
                 return (IList)Activator.CreateInstance(listType);
-            else if (listType.IsGenericType && _IReadonlyGenericType.IsAssignableFrom(listType.GetGenericTypeDefinition()))
+            else if (listType.IsGenericType && _ReadOnlyCollectionType.IsAssignableFrom(listType.GetGenericTypeDefinition()))
             {
                 // ReadOnlyCollection has no parameterless constructor, so a writable List of the
                 // item type is filled instead. isReadOnly tells the caller to wrap the result
