@@ -41,7 +41,7 @@ public class Host
 		string[] w = (command ?? "").Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0)
 			return "empty command; commands: press <object> <handler>, tap <row> <col>, drag <row> <col>, key escape, wait <seconds>, scroll <0..1>, quit";
-		int errors = Engine.Errors.Count;
+		int errorsBefore = Engine.Errors.Count;
 		string error;
 		switch (w[0].ToLowerInvariant())
 		{
@@ -60,10 +60,10 @@ public class Host
 		if (error != null)
 			return error;
 		string screen = Screen();
-		if (Engine.Errors.Count > errors)
+		if (Engine.Errors.Count > errorsBefore)
 		{
-			Exception e = Engine.Errors[errors];
-			screen += "\n! " + (Engine.Errors.Count - errors) + " script error(s), first: " + e.GetType().Name + ": " + e.Message;
+			Exception e = Engine.Errors[errorsBefore];
+			screen += "\n! " + (Engine.Errors.Count - errorsBefore) + " script error(s), first: " + e.GetType().Name + ": " + e.Message;
 		}
 		return screen;
 	}

@@ -14,8 +14,7 @@ public static class Prefabs
 	{
 		foreach (string name in colours)
 		{
-			string n = name;
-			Block(n, a =>
+			Block(name, a =>
 			{
 				a.AddEvent("State", 1, 0.4f, "Destroy");
 				// The paint state shows each colour in turn; the tap takes the one showing.

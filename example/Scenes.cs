@@ -19,8 +19,7 @@ public static class Scenes
 		Engine.RegisterScene("ShopScene", ShopScene);
 		foreach (string name in GameScenes)
 		{
-			string n = name;
-			Engine.RegisterScene(n, () => GameScene(n == "GameScene_TimeWater"));
+			Engine.RegisterScene(name, () => GameScene(name == "GameScene_TimeWater"));
 		}
 	}
 

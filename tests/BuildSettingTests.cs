@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Job 33: BelvevioBuildSetting, a plain class; and its branches.</summary>
+	/// <summary>BelvevioBuildSetting, a plain class; and its branches.</summary>
 	public class BuildSettingTests
 	{
 		public BuildSettingTests()

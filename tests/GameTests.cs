@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Jobs 16-29: the game scenes.</summary>
+	/// <summary>The game scenes.</summary>
 	public class GameTests : Play
 	{
 		[Fact]
@@ -146,7 +146,7 @@ namespace Tests
 		public void LightningComesWithABigGroupAndStrikesTheDraggedColour()
 		{
 			Level(17);
-			Assert.True(Group(Board, 3, 5) >= 15);
+			Assert.True(Group(Board, 3, 5) >= Constants.kNumBlockForLighting);
 			Run("tap 3 5");
 			Assert.True(Obj("pLighting").activeSelf);
 			Assert.Equal(GameState.kStatePopupLighting, Gm.gameState);

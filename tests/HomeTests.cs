@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Jobs 1-8: the home screen.</summary>
+	/// <summary>The home screen.</summary>
 	public class HomeTests : Play
 	{
 		[Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Jobs 9-15: the map and the loading screen.</summary>
+	/// <summary>The map and the loading screen.</summary>
 	public class MapTests : Play
 	{
 		static Transform Button(int level, string child)

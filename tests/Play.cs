@@ -114,7 +114,7 @@ namespace Tests
 		/// row 0 is the bottom).</summary>
 		protected static bool Fallen(char[,] board)
 		{
-			int rows = board.GetLength(0), up = rows == 5 ? 1 : -1;
+			int rows = board.GetLength(0), up = rows == Constants.kMaxRowIndexWaterMode + 1 ? 1 : -1;
 			for (int c = 0; c < 9; c++)
 				for (int r = 0; r < rows; r++)
 					if (r + up >= 0 && r + up < rows && board[r, c] == '.' && board[r + up, c] != '.')

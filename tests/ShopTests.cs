@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>Jobs 30-32: the shop screen; prices and a refused buy.</summary>
+	/// <summary>The shop screen; prices and a refused buy.</summary>
 	public class ShopTests : Play
 	{
 		void Shop(int stars)

@@ -22,7 +22,7 @@ namespace UnityEngine
 		/// <summary>The scene changes at the end of the frame; an unknown name logs an error and nothing changes.</summary>
 		public static void LoadLevel(string name)
 		{
-			if (!Engine.scenes.ContainsKey(name ?? ""))
+			if (!Engine.sceneBuilders.ContainsKey(name ?? ""))
 			{
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
 				return;
@@ -34,7 +34,7 @@ namespace UnityEngine
 		/// An unknown name logs an error and gives null.</summary>
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
-			if (!Engine.scenes.ContainsKey(name ?? ""))
+			if (!Engine.sceneBuilders.ContainsKey(name ?? ""))
 			{
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
 				return null;
@@ -142,7 +142,7 @@ namespace UnityEngine
 		/// <summary>The prefab the host registered under that path (an object outside the scene, for Instantiate), else null.</summary>
 		public static Object Load(string path)
 		{
-			if (path == null || !Engine.prefabs.ContainsKey(path))
+			if (path == null || !Engine.prefabBuilders.ContainsKey(path))
 				return null;
 			GameObject prefab;
 			if (!Engine.prefabObjects.TryGetValue(path, out prefab))

@@ -13,13 +13,13 @@ namespace UnityEngine
 	/// </summary>
 	public static class Engine
 	{
-		internal static readonly List<GameObject> scene = new List<GameObject>();
+		internal static readonly List<GameObject> sceneObjects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Animator> animators = new List<Animator>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Object> toDestroy = new List<Object>();
-		internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-		internal static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
+		internal static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
+		internal static readonly Dictionary<string, Func<GameObject>> prefabBuilders = new Dictionary<string, Func<GameObject>>();
 		internal static readonly Dictionary<string, GameObject> prefabObjects = new Dictionary<string, GameObject>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static readonly List<Exception> errors = new List<Exception>();
@@ -34,15 +34,15 @@ namespace UnityEngine
 		static double fixedAccumulator;
 		static int frame;
 
-		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
+		public static void RegisterScene(string name, Action build) { sceneBuilders[name] = build; }
 
 		/// <summary>path is the Resources path, e.g. "Prefabs/Block/BlockCam"; build makes a fresh copy and returns its root.</summary>
-		public static void RegisterPrefab(string path, Func<GameObject> build) { prefabs[path] = build; }
+		public static void RegisterPrefab(string path, Func<GameObject> build) { prefabBuilders[path] = build; }
 
 		public static bool QuitRequested { get { return quit; } }
 
 		/// <summary>Live objects of the scene in creation order, active or not.</summary>
-		public static IEnumerable<GameObject> Objects { get { return scene.ToArray(); } }
+		public static IEnumerable<GameObject> Objects { get { return sceneObjects.ToArray(); } }
 
 		/// <summary>Exceptions thrown by the scripts' messages and coroutines; as in Unity they are logged and the frame goes on.</summary>
 		public static IReadOnlyList<Exception> Errors { get { return errors; } }
@@ -50,8 +50,8 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			DestroyAll();
-			scenes.Clear();
-			prefabs.Clear();
+			sceneBuilders.Clear();
+			prefabBuilders.Clear();
 			prefabObjects.Clear();
 			errors.Clear();
 			loadedScene = "";
@@ -71,7 +71,7 @@ namespace UnityEngine
 		public static bool LoadScene(string name)
 		{
 			Action build;
-			if (name == null || !scenes.TryGetValue(name, out build))
+			if (name == null || !sceneBuilders.TryGetValue(name, out build))
 				return false;
 			DestroyAll();
 			loadedScene = name;
@@ -158,7 +158,7 @@ namespace UnityEngine
 			foreach (Object o in toDestroy.ToArray())
 				DestroyNow(o);
 			toDestroy.Clear();
-			scene.RemoveAll(g => g.destroyed);
+			sceneObjects.RemoveAll(g => g.destroyed);
 			behaviours.RemoveAll(b => b.destroyed);
 			animators.RemoveAll(a => a.destroyed);
 			coroutines.RemoveAll(c => c.owner.destroyed);
@@ -216,11 +216,11 @@ namespace UnityEngine
 
 		static void DestroyAll()
 		{
-			foreach (GameObject go in scene)
+			foreach (GameObject go in sceneObjects)
 				DestroyTree(go);
 			foreach (Object o in toDestroy)
 				o.destroyed = true;
-			scene.Clear();
+			sceneObjects.Clear();
 			behaviours.Clear();
 			animators.Clear();
 			coroutines.Clear();
@@ -236,7 +236,7 @@ namespace UnityEngine
 			depth++;
 			try
 			{
-				go = prefabs[path]();
+				go = prefabBuilders[path]();
 			}
 			finally
 			{

@@ -18,7 +18,7 @@ namespace UnityEngine
 		{
 			this.name = name;
 			ownTransform = (Transform)AddComponent(typeof(Transform));
-			Engine.scene.Add(this);
+			Engine.sceneObjects.Add(this);
 		}
 
 		internal GameObject(string name, string prefabPath)
@@ -146,7 +146,7 @@ namespace UnityEngine
 		/// <summary>First active object with that name, in creation order.</summary>
 		public static GameObject Find(string name)
 		{
-			foreach (GameObject go in Engine.scene)
+			foreach (GameObject go in Engine.sceneObjects)
 			{
 				if (!go.destroyed && go.name == name && go.activeInHierarchy)
 					return go;
@@ -163,7 +163,7 @@ namespace UnityEngine
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			List<GameObject> found = new List<GameObject>();
-			foreach (GameObject go in Engine.scene)
+			foreach (GameObject go in Engine.sceneObjects)
 			{
 				if (!go.destroyed && go.tag == tag && go.activeInHierarchy)
 					found.Add(go);

@@ -60,13 +60,12 @@ namespace UnityEngine
 			GameObject prefab = original as GameObject;
 			if (prefab == null || prefab.prefabPath == null)
 				throw new NotSupportedException("Instantiate: only prefabs from Resources.Load can be copied here (" + original.name + ")");
-			GameObject made = Engine.InstantiatePrefab(prefab.prefabPath, position, rotation);
-			return made;
+			return Engine.InstantiatePrefab(prefab.prefabPath, position, rotation);
 		}
 
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			foreach (GameObject go in Engine.scene)
+			foreach (GameObject go in Engine.sceneObjects)
 			{
 				if (go.destroyed || !go.activeInHierarchy)
 					continue;

@@ -4,16 +4,13 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public int sortingOrder;
-		/// <summary>Sprite size in the renderer's local units (host-facing).</summary>
-		public Vector2 size = new Vector2(1, 1);
-
-		/// <summary>World box: centred on the transform's position, size times the lossy scale, no depth.</summary>
+		/// <summary>World box: centred on the transform's position, the lossy scale, no depth.</summary>
 		public Bounds bounds
 		{
 			get
 			{
 				Vector3 s = transform.lossyScale;
-				return new Bounds(transform.position, new Vector3(System.Math.Abs(size.x * s.x), System.Math.Abs(size.y * s.y), 0));
+				return new Bounds(transform.position, new Vector3(System.Math.Abs(s.x), System.Math.Abs(s.y), 0));
 			}
 		}
 	}
